@@ -1,0 +1,10 @@
+namespace PoliceLifeS
+{
+    public class IncludePublicClass
+    {
+        public string getMessage()
+        {
+            return "PoliceLifeS is not a Assembly to Include!";
+        }
+    }
+}

@@ -1,0 +1,16 @@
+namespace PoliceLifeS.Scripts.PlayerCollection
+{
+    static class CurrentEmployment
+    {
+        public static bool isInCallout = false;
+
+
+        public static void RunningCallout()
+        {
+        }
+
+
+
+
+    }
+}

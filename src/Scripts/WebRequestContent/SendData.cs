@@ -1,0 +1,48 @@
+using System;
+using System.Collections.Specialized;
+using System.Net;
+using System.Text;
+using Rage;
+using PoliceLifeS.Scripts.PlayerCollection;
+
+namespace PoliceLifeS.Scripts.WebRequestContent
+{
+    static class SendData
+    {
+        public static void ServerRequest(String sendName, string dataString)
+        {
+            GameFiber.StartNew(delegate ()
+            {
+                try
+                {
+                                    
+
+
+                    WebClient wc = new WebClient();
+                    NameValueCollection sendingString = new NameValueCollection();
+
+
+                              sendingString.Add("ousername", PlayerAuthenticate.onlineUsername);
+                    sendingString.Add(sendName, dataString);
+
+
+
+
+                    // Start post response
+                    byte[] score = wc.UploadValues(PlayerAuthenticate.serverURL, sendingString);
+                    string response_string = Encoding.UTF8.GetString(score);
+                    wc.Dispose();
+
+
+
+
+                }
+
+                catch
+                {
+                    PlayerAuthenticate.DisplayNetworkError();
+                }
+            });
+        }
+    }
+}

@@ -1,0 +1,64 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Text;
+using Rage;
+
+namespace PoliceLifeS.Scripts.WebRequestContent
+{
+    static class WebRequestManager
+    {
+
+        public static WebResponse SendResponse(string postData)
+        {
+            string content;
+            WebResponse webResponse = null;
+
+            // Erzeugen der Anfrage
+            WebRequest webRequest = WebRequest.Create("http://gameserver.example/endpoint");
+
+            // Die Methode fuer die Anfrage festlegen
+            webRequest.Method = "POST";
+
+            // Die Post-Daten in eine Byte-Sequenz verpacken
+            byte[] byteData = UTF8Encoding.UTF8.GetBytes(postData);
+
+            // Den ContentType festlegen
+            webRequest.ContentType = "application/x-www-form-urlencoded";
+
+            // Die Laenge der Post-Daten angeben
+            webRequest.ContentLength = byteData.Length;
+
+            // Den RequestStream anfordern
+            Stream postStream = webRequest.GetRequestStream();
+
+            // Die Post-Daten in den RequestStream schreiben
+            postStream.Write(byteData, 0, byteData.Length);
+            postStream.Close();
+
+            // Die Response erhalten
+            System.Net.WebResponse webResponse1 = webRequest.GetResponse();
+            Console.WriteLine(((HttpWebResponse)webResponse1).StatusDescription);
+
+            // Den ResponseStream anfordern
+            Stream answerStream = webResponse1.GetResponseStream();
+            StreamReader answerReader = new StreamReader(answerStream);
+
+            // Den ResponseStream auslesen
+            content = answerReader.ReadToEnd();
+
+            //Das WebResponse-Objekt erzeugen
+            webResponse = new WebResponse(postData, content);
+
+            // Die Streams wieder schliessen
+            answerReader.Close();
+            answerStream.Close();
+            webResponse1.Close();
+
+            // Das WebResponse-Objekt zurueckgeben
+            return webResponse;
+        }
+
+
+    }
+}
