@@ -7,7 +7,6 @@ using System.Windows.Forms;
 using Rage;
 using Rage.Native;
 using LSPD_First_Response.Mod.API;
-using LSPD_First_Response.Mod.API.Events;
 using PoliceLifeS.Scripts;
 using PoliceLifeS.Scripts.GUI;
 using PoliceLifeS.Scripts.PlayerCollection;
@@ -34,6 +33,8 @@ namespace PoliceLifeS
         public static bool playerEnterVehicle = false;
 
         public static bool playerDeath = false;
+
+        public static Scripts.Websocket.Websocket websocket = new Scripts.Websocket.Websocket("wss://ws.portal.example/", 1);
 
         public Main()
         {
@@ -298,7 +299,7 @@ namespace PoliceLifeS
 
                                                     try
                                                     {
-                                                        ExperienceManager.UpdateExp(10, "Good work");
+                                                        Scripts.ExperienceManager.UpdateExp(10, "Good work");
                                                         LiveTicker.SendTicker("All units - I have <font color='green'>successfully</font> arrested the criminals");
                                                         GameFiber.Yield();
                                                     }

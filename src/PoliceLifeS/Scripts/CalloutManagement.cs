@@ -25,7 +25,7 @@ namespace PoliceLifeS.Scripts {
                 string finishTime = getTime(calloutTime.ElapsedMilliseconds);
                 ExperienceManager.UpdateExp(exp, "Good Job, (Call: ~r~" + getCalloutMessage(currentCallout.CalloutMessage) + "~s~) successfully completed", false);
                 ExperienceManager.CalloutLog(getCalloutMessage(currentCallout.CalloutMessage), calloutTime.ElapsedMilliseconds, false);
-                WebRequestContent.LiveTicker.AddTicker("<br />Call: <font color=\"LightCoral\">" + getCalloutMessage(currentCallout.CalloutMessage) + "</font><br />Code 4, no more Units required");
+                WebRequestContent.LiveTicker.SendTicker("<br />Call: <font color=\"LightCoral\">" + getCalloutMessage(currentCallout.CalloutMessage) + "</font><br />Code 4, no more Units required");
                 NotificationManager.addNotification("Good Job, (Call: ~r~" + getCalloutMessage(currentCallout.CalloutMessage) + "~s~) completed in " + finishTime + " (~g~+" + money.ToString() + "~s~$ & ~g~+" + exp + " ~s~EXP)");
 
                 calloutTime.Stop();
@@ -45,7 +45,7 @@ namespace PoliceLifeS.Scripts {
                 currentCallout = callbackObject as LSPD_First_Response.Mod.Callouts.Callout;
                 calloutTime = new System.Diagnostics.Stopwatch();
                 calloutTime.Start();
-                WebRequestContent.LiveTicker.AddTicker("<br />Call: <font color=\"LightCoral\">" + getCalloutMessage(currentCallout.CalloutMessage) + "</font><br />En Route to <font color=\"Orange\">" + LSPD_First_Response.Mod.API.Functions.GetZoneAtPosition(currentCallout.CalloutPosition).RealAreaName + "</font>");
+                WebRequestContent.LiveTicker.SendTicker("<br />Call: <font color=\"LightCoral\">" + getCalloutMessage(currentCallout.CalloutMessage) + "</font><br />En Route to <font color=\"Orange\">" + LSPD_First_Response.Mod.API.Functions.GetZoneAtPosition(currentCallout.CalloutPosition).RealAreaName + "</font>");
             }
         }
 

@@ -10,6 +10,12 @@ namespace PoliceLifeS.Scripts.PlayerCollection
         {
             MyPlayer myPlayer = null;
 
+            // Main reads the player before Initialize() runs: the first start creates the database here.
+            if (!System.IO.File.Exists(DatabaseManager.dataSource))
+            {
+                DatabaseManager.CreateDatabaseFile();
+            }
+
                 SQLiteConnection con = new SQLiteConnection();
                 con.ConnectionString = "Data Source=" + DatabaseManager.dataSource;
                 con.Open();

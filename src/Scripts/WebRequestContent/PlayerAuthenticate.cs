@@ -14,6 +14,8 @@ namespace PoliceLifeS.Scripts.WebRequestContent
 
         // Online Status
         public static string playOnline;
+        public static string playOnlineLiveServer;
+        public static AuthorizedLivePlayer AuthorizedLivePlayer;
 
         //URL to edit the Game Status
         public static string serverURL = "http://gameserver.example/endpoint";

@@ -1,13 +1,49 @@
 using System;
+using System.Collections.Generic;
+using System.Collections.Specialized;
 using System.IO;
 using System.Net;
 using System.Text;
+using System.Web.Script.Serialization;
 using Rage;
 
 namespace PoliceLifeS.Scripts.WebRequestContent
 {
     static class WebRequestManager
     {
+        public class RequestResponseObject
+        {
+            public Action<dynamic, dynamic[]> handler;
+            public object[] arguments;
+        }
+
+        public static void SendResponse(List<KeyValuePair<string, string>> postData, RequestResponseObject request)
+        {
+            GameFiber.StartNew(delegate ()
+            {
+                try
+                {
+                    WebClient wc = new WebClient();
+                    NameValueCollection sendingString = new NameValueCollection();
+                    sendingString.Add("ousername", PlayerAuthenticate.onlineUsername);
+                    foreach (KeyValuePair<string, string> pair in postData)
+                    {
+                        sendingString.Add(pair.Key, pair.Value);
+                    }
+
+                    // Start post response
+                    byte[] score = wc.UploadValues(PlayerAuthenticate.serverURL, sendingString);
+                    wc.Dispose();
+
+                    Dictionary<string, object> result = new JavaScriptSerializer().Deserialize<Dictionary<string, object>>(Encoding.UTF8.GetString(score));
+                    request.handler(result, request.arguments);
+                }
+                catch
+                {
+                    PlayerAuthenticate.DisplayNetworkError();
+                }
+            });
+        }
 
         public static WebResponse SendResponse(string postData)
         {

@@ -1,6 +1,5 @@
 using System;
 using Rage;
-using PoliceLifeS.Scripts.CalloutContent;
 
 namespace PoliceLifeS.Scripts.DatabaseContent
 {

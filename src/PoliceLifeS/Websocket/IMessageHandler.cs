@@ -1,0 +1,7 @@
+namespace PoliceLifeS.Scripts.Websocket
+{
+    interface IMessageHandler
+    {
+        bool HandleMessage(IMessage msg);
+    }
+}
