@@ -52,7 +52,7 @@ namespace PoliceLifeS
         {
             if(checkForRageVersionClass.checkForRageVersion(0.42f) == true)
             {
-                Scripts.XMLReader.GaugefuelXML.GaugefuelXMLReader();
+                ReadIniFile.ReadIni();
 
                 // Create the database file when it is not there.
                 if (!File.Exists("plugins/LSPDFR/PoliceLifeS/Database/PoliceLifeS.db"))
@@ -115,7 +115,7 @@ namespace PoliceLifeS
                             DrawTexture.drawGaugefuelTexture = true;
                         }
 
-                        else if (NativeFunction.CallByName<int>("GET_FOLLOW_PED_CAM_VIEW_MODE") == 4 && Scripts.XMLReader.GaugefuelXML.viewInCockpit == true)
+                        else if (NativeFunction.CallByName<int>("GET_FOLLOW_PED_CAM_VIEW_MODE") == 4 && ReadIniFile.viewInCockpit == true)
                             {
                                 DrawTexture.drawGaugefuelTexture = true;
                             }
@@ -154,7 +154,7 @@ namespace PoliceLifeS
 
                     //Show statistics snapshot
 
-                    if (Game.IsKeyDownRightNow(Keys.Capital))
+                    if (Game.IsKeyDownRightNow(ReadIniFile.ViewOverlayKey))
                     {
                         DrawTexture.drawHungerTexture = true;
 
@@ -166,6 +166,7 @@ namespace PoliceLifeS
                             DrawTexture.drawHungerTexture = false;
                         }
 
+                    NotificationManager.TakeNotification();
                     GameFiber.Yield();
                 }
                     GameFiber.Yield();
@@ -218,7 +219,7 @@ namespace PoliceLifeS
                             DrawTexture.drawGaugefuelTexture = true;
 
                         }
-                            else if(NativeFunction.CallByName<int>("GET_FOLLOW_PED_CAM_VIEW_MODE") == 4 && Scripts.XMLReader.GaugefuelXML.viewInCockpit == true)
+                            else if(NativeFunction.CallByName<int>("GET_FOLLOW_PED_CAM_VIEW_MODE") == 4 && ReadIniFile.viewInCockpit == true)
                             {
                                 DrawTexture.drawGaugefuelTexture = true;
 
@@ -245,7 +246,7 @@ namespace PoliceLifeS
                     {
                         Game.DisplayHelp("Want to start your shift work? ~g~(Y)es~s~ - ~r~(N)o");
 
-                        if (Game.IsKeyDown(Keys.Y))
+                        if (Game.IsKeyDown(ReadIniFile.ShiftWorkStartKey))
                         {
                             ShiftWork.arrestedPeds = 0;
                             ShiftWork.inShiftWork = true;
@@ -362,7 +363,7 @@ namespace PoliceLifeS
                     }
 
                     //Show statistics snapshot
-                    if (Game.IsKeyDownRightNow(Keys.Capital))
+                    if (Game.IsKeyDownRightNow(ReadIniFile.ViewOverlayKey))
                     {
                         DrawTexture.drawHungerTexture = true;
 
@@ -380,6 +381,7 @@ namespace PoliceLifeS
                         DrawTexture.drawHungerTexture = false;
                     }
 
+                    NotificationManager.TakeNotification();
                     GameFiber.Yield();
                 }
                 GameFiber.Yield();

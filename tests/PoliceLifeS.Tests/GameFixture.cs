@@ -24,8 +24,20 @@ namespace PoliceLifeS.Tests
                 File.Copy(png, to);
             }
             Process.Start("ln", "-s Plugins " + Path.Combine(game, "plugins")).WaitForExit();
+            File.WriteAllText(Path.Combine(game, "Plugins/LSPDFR/PoliceLifeS/PoliceLifeS.ini"), "[SpeedoGaugeFuel]\npositionX=100\n");
             Directory.SetCurrentDirectory(game);
             Host.Start(typeof(Main).Assembly);
+            Until(() => Scripts.CreateStations.stations.Count == 11, 25);
+        }
+
+        public static T Until<T>(Func<T> value, int seconds = 10)
+        {
+            for (DateTime end = DateTime.UtcNow.AddSeconds(seconds); ; Thread.Sleep(20))
+            {
+                T result = value();
+                if (!Equals(result, default(T))) return result;
+                if (DateTime.UtcNow > end) throw new Xunit.Sdk.XunitException("Nothing came in " + seconds + " s");
+            }
         }
 
         public int Mark { get { lock (Host.Output) return Host.Output.Count; } }
@@ -41,6 +53,7 @@ namespace PoliceLifeS.Tests
                     if (line != null) return line;
                 }
             }
+            lock (Host.Output) File.WriteAllLines("/tmp/host-output.txt", Host.Output);
             throw new Xunit.Sdk.XunitException("No line with " + string.Join(" + ", fragments) + " printed in " + seconds + " s:\n" + string.Join("\n", Host.Output.Skip(mark)));
         }
 
@@ -49,8 +62,7 @@ namespace PoliceLifeS.Tests
         {
             int mark = Mark;
             foreach (string line in lines) Host.Send(line);
-            Host.Send("wait 0.1");
-            Thread.Sleep(100 * lines.Length + 200);
+            Thread.Sleep(50 * lines.Length + 100);
             return mark;
         }
     }

@@ -14,8 +14,8 @@ namespace PoliceLifeS.Scripts.GUI
         public static Texture gaugefuelTexture2D = Game.CreateTextureFromFile(gaugefuelTexturePath + "empty_icon.png");
         public static int gaugefuelTextureID = 0;
         public static bool drawGaugefuelTexture = false;
-        public static float resolutionX = Game.Resolution.Width - gaugefuelTexture2D.Size.Width - Convert.ToInt32(GaugefuelXML.posX);
-        public static float resolutionY = Game.Resolution.Height - gaugefuelTexture2D.Size.Height - Convert.ToInt32(GaugefuelXML.posY);
+        public static float resolutionX = Game.Resolution.Width - gaugefuelTexture2D.Size.Width - Convert.ToInt32(ReadIniFile.posX);
+        public static float resolutionY = Game.Resolution.Height - gaugefuelTexture2D.Size.Height - Convert.ToInt32(ReadIniFile.posY);
         public static float gaugefuelTextureSizeWidth = gaugefuelTexture2D.Size.Width;
         public static float gaugefuelTextureSizeHeight = gaugefuelTexture2D.Size.Height;
         
