@@ -59,10 +59,13 @@ namespace PoliceLifeS
                 {
                     Scripts.DatabaseContent.DatabaseManager.CreateDatabaseFile();
                 }
+                PlayerAuthenticate.Login();
                 newUpdateHasBeenShow = false;
                 Update();
                 OffDuty();
                 Functions.OnOnDutyStateChanged += Functions_OnOnDutyStateChanged;
+                Events.OnCalloutAccepted += CalloutManagement.OnCalloutAccepted;
+                Events.OnCalloutFinished += CalloutManagement.OnCalloutFinished;
             }
             else
             {

@@ -100,6 +100,7 @@ namespace PoliceLifeS.Scripts.WebRequestContent
                     {
 
                         isLogged = true;
+                        ExperienceManager.SelectPlayerInfo();
 
                         Game.DisplayNotification("[~b~Police~s~Life~r~S~s~]: You have been ~g~successfully~s~ logged in ~b~Officer~s~ " + onlineUsername);
                         ExperienceManager.UpdateExp(5, "Login Bonus");

@@ -1,0 +1,148 @@
+// Stand-in for the game's servers, on 127.0.0.1: the web endpoint http://gameserver.example/endpoint and the update
+// file http://updates.example/update.xml (both reached as an HTTP proxy, http_proxy=http://127.0.0.1:PORT), and the
+// live server wss://ws.portal.example/ (websocket on the same port, and with TLS on --wss PORT --cert PEM --key PEM).
+// Accounts come from accounts.txt beside it; their state is kept in memory; it prints what it receives.
+using System.Collections.Concurrent;
+using System.Net;
+using System.Net.WebSockets;
+using System.Text;
+using System.Text.Json;
+
+string Arg(string name) => args.SkipWhile(a => a != name).Skip(1).FirstOrDefault();
+string Beside(string file) => Path.Combine(AppContext.BaseDirectory, file);
+void Log(string line) { lock (args) Console.WriteLine(line); }
+
+var accounts = File.ReadAllLines(Beside("accounts.txt")).Where(l => l.Length > 0 && l[0] != '#')
+    .Select(l => l.Split(' ')).Select(w => new Account { Name = w[0], Password = w[1], Token = w[2], Exp = int.Parse(w[3]), Money = int.Parse(w[4]) })
+    .ToDictionary(a => a.Name);
+var live = new ConcurrentDictionary<WebSocket, Account>();
+var sending = new SemaphoreSlim(1);
+
+var builder = WebApplication.CreateSlimBuilder();
+builder.Logging.ClearProviders();
+builder.WebHost.ConfigureKestrel(k =>
+{
+    k.Listen(IPAddress.Loopback, int.Parse(Arg("--http") ?? "8080"));
+    if (Arg("--wss") != null)
+        k.Listen(IPAddress.Loopback, int.Parse(Arg("--wss")), o => o.UseHttps(System.Security.Cryptography.X509Certificates.X509Certificate2.CreateFromPemFile(Arg("--cert"), Arg("--key"))));
+});
+var app = builder.Build();
+app.UseWebSockets();
+app.Run(async context =>
+{
+    if (context.WebSockets.IsWebSocketRequest)
+        await Live(await context.WebSockets.AcceptWebSocketAsync());
+    else if (context.Request.Path.Value.EndsWith("/update.xml"))
+        await context.Response.WriteAsync(File.ReadAllText(Beside("update.xml")));
+    else if (context.Request.HasFormContentType)
+        await context.Response.WriteAsync(Answer((await context.Request.ReadFormAsync()).ToDictionary(f => f.Key, f => f.Value.ToString())));
+    else
+        context.Response.StatusCode = 404;
+});
+Log("GameServer ready");
+app.Run();
+
+string Answer(Dictionary<string, string> form)
+{
+    Log("received " + string.Join(" ", form.Select(f => f.Key + "=" + f.Value)));
+    if (form.TryGetValue("gameLoginUsername", out string name))
+    {
+        bool ok = accounts.TryGetValue(name, out Account who) && who.Password == form["gameLoginPassword"];
+        if (ok) Ticker(who, form["tickerMsg"]);
+        return ok ? "true" : "false";
+    }
+    if (form.ContainsKey("motd")) return File.ReadAllText(Beside("motd.txt")).Trim();
+    if (form.TryGetValue("updateTime", out name) && accounts.TryGetValue(name, out Account player))
+    {
+        player.PlayMinutes += 2;
+        Log($"{player.Name} played {player.PlayMinutes} minutes");
+        return "true";
+    }
+    if (!accounts.TryGetValue(form.GetValueOrDefault("ousername", ""), out player)) return "{}";
+    if (form.TryGetValue("liveTicker_msg", out string ticker)) Ticker(player, ticker);
+    else if (form.TryGetValue("arrestedPeds", out string arrests)) Log($"{player.Name} arrests: {player.Arrests += int.Parse(arrests)}");
+    else if (form.TryGetValue("updateMoney", out string money)) Log($"{player.Name} money: {player.Money = int.Parse(money)}");
+    else switch (form.GetValueOrDefault("Methode"))
+    {
+        case "GetPlayerData":
+            return JsonSerializer.Serialize(new { getPlayerData = true, userExp = player.Exp, userLevel = player.Level, userMoney = player.Money });
+        case "UpdateEXP":
+            player.Exp += int.Parse(form["Exp"]);
+            Log($"{player.Name} exp: {player.Exp} ({form["Reason"]})");
+            return JsonSerializer.Serialize(new { updateEXP = true, Exp = int.Parse(form["Exp"]), Reason = form["Reason"] });
+        case "CalloutLog":
+            player.Callouts.Add(form["CallName"] + " " + form["CallDuration"] + " ms");
+            Log($"{player.Name} callouts: {string.Join(", ", player.Callouts)}");
+            return JsonSerializer.Serialize(new { calloutLog = true });
+        default:
+            return "{}";
+    }
+    return "true";
+}
+
+void Ticker(Account who, string base64)
+{
+    string line = Encoding.UTF8.GetString(Convert.FromBase64String(base64));
+    who.Ticker.Add(line);
+    Log($"ticker {who.Name}: {line}");
+}
+
+async Task Live(WebSocket socket)
+{
+    byte[] buffer = new byte[16384];
+    try
+    {
+        while (socket.State == WebSocketState.Open)
+        {
+            var received = await socket.ReceiveAsync(buffer, CancellationToken.None);
+            if (received.MessageType == WebSocketMessageType.Close) break;
+            string json = Encoding.UTF8.GetString(buffer, 0, received.Count);
+            Log("live received " + json);
+            var message = JsonSerializer.Deserialize<Dictionary<string, JsonElement>>(json);
+            var data = message["Data"].Deserialize<Dictionary<string, object>>();
+            string method = message["Method"].GetString();
+            if (method == "Login")
+            {
+                Account who = accounts.Values.FirstOrDefault(a => a.Token == data["Token"]?.ToString());
+                if (who == null) continue;
+                live[socket] = who;
+                await Send(socket, "Authorized", new() { ["userName"] = who.Name, ["userNameUrl"] = Uri.EscapeDataString(who.Name.ToLowerInvariant()), ["color"] = who.Color, ["level"] = who.Level.ToString() });
+            }
+            else if (method == "UpdatePlayerPosition" && live.TryGetValue(socket, out Account from))
+            {
+                data["userName"] = from.Name;
+                data["color"] = from.Color;
+                await Others(socket, "UpdatePlayerPosition", data);
+            }
+        }
+    }
+    catch (WebSocketException) { }
+    if (live.TryRemove(socket, out Account gone))
+    {
+        Log($"live {gone.Name} gone");
+        await Others(socket, "Disconnect", new() { ["userName"] = gone.Name });
+    }
+}
+
+async Task Others(WebSocket from, string method, Dictionary<string, object> data)
+{
+    foreach (WebSocket other in live.Keys.Where(s => s != from)) await Send(other, method, data);
+}
+
+async Task Send(WebSocket socket, string method, Dictionary<string, object> data)
+{
+    byte[] json = JsonSerializer.SerializeToUtf8Bytes(new { Method = method, Data = data });
+    await sending.WaitAsync();
+    try { await socket.SendAsync(json, WebSocketMessageType.Text, true, CancellationToken.None); }
+    catch (WebSocketException) { }
+    finally { sending.Release(); }
+}
+
+class Account
+{
+    public string Name, Password, Token;
+    public int Exp, Money, Arrests, PlayMinutes;
+    public readonly List<string> Callouts = new(), Ticker = new();
+    public int Level => 1 + Exp / 100;
+    public string Color => "#" + (Name.Aggregate(0x345678, (h, c) => h * 31 + c) & 0xFFFFFF).ToString("X6");
+}
