@@ -1,4 +1,7 @@
 using System;
+using System.Collections.Generic;
+using System.Net;
+using System.Net.Sockets;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -11,8 +14,12 @@ namespace PoliceLifeS.Tests
     // One plug-in a process, as in the game: a fresh game folder, then the host loads PoliceLifeS and ticks frames.
     public class GameFixture
     {
+        public static readonly List<string> Server = new List<string>();
+        public const string Ini = "[SpeedoGaugeFuel]\npositionX=100\n[Settings]\nonline=true\n[Account]\nofficerName=Jones\npersonalPassword=secret2\n";
+
         public GameFixture()
         {
+            StartServer();
             string game = Path.Combine(Path.GetTempPath(), "PoliceLifeS-" + Guid.NewGuid().ToString("N"));
             string from = AppDomain.CurrentDomain.BaseDirectory;
             Directory.CreateDirectory(Path.Combine(game, "Plugins/LSPDFR/PoliceLifeS/Database"));
@@ -24,11 +31,39 @@ namespace PoliceLifeS.Tests
                 File.Copy(png, to);
             }
             Process.Start("ln", "-s Plugins " + Path.Combine(game, "plugins")).WaitForExit();
-            File.WriteAllText(Path.Combine(game, "Plugins/LSPDFR/PoliceLifeS/PoliceLifeS.ini"), "[SpeedoGaugeFuel]\npositionX=100\n");
+            File.WriteAllText(Path.Combine(game, "Plugins/LSPDFR/PoliceLifeS/PoliceLifeS.ini"), Ini);
             Directory.SetCurrentDirectory(game);
             Host.Start(typeof(Main).Assembly);
             Until(() => Scripts.CreateStations.stations.Count == 11, 25);
         }
+
+        // The game server stand-in on a free port, reached as the HTTP proxy, as the README runs it.
+        private static void StartServer()
+        {
+            TcpListener free = new TcpListener(IPAddress.Loopback, 0);
+            free.Start();
+            Port = ((IPEndPoint)free.LocalEndpoint).Port;
+            free.Stop();
+            string root = AppDomain.CurrentDomain.BaseDirectory;
+            while (!Directory.Exists(Path.Combine(root, "stubs/GameServer"))) root = Path.GetDirectoryName(root.TrimEnd('/'));
+            string dll = Directory.GetFiles(Path.Combine(root, "stubs/GameServer/bin"), "GameServer.dll", SearchOption.AllDirectories).First();
+            Process server = Process.Start(new ProcessStartInfo("dotnet", dll + " --http " + Port) { UseShellExecute = false, RedirectStandardOutput = true });
+            server.OutputDataReceived += (s, e) => { if (e.Data != null) lock (Server) Server.Add(e.Data); };
+            server.BeginOutputReadLine();
+            AppDomain.CurrentDomain.ProcessExit += (s, e) => server.Kill();
+            Until(() => { lock (Server) return Server.Contains("GameServer ready"); });
+            Environment.SetEnvironmentVariable("http_proxy", "http://127.0.0.1:" + Port);
+        }
+
+        public static int Port;
+
+        public static void ExpectServer(int mark, params string[] fragments)
+        {
+            try { Until(() => { lock (Server) return Server.Skip(mark).Any(l => fragments.All(l.Contains)); }); }
+            catch (Xunit.Sdk.XunitException) { lock (Server) throw new Xunit.Sdk.XunitException("The server got no " + string.Join(" + ", fragments) + ":\n" + string.Join("\n", Server.Skip(mark))); }
+        }
+
+        public static int ServerMark { get { lock (Server) return Server.Count; } }
 
         public static T Until<T>(Func<T> value, int seconds = 10)
         {
