@@ -39,7 +39,7 @@ app.Run(async context =>
     else
         context.Response.StatusCode = 404;
 });
-Log("GameServer ready");
+app.Lifetime.ApplicationStarted.Register(() => Log("GameServer ready"));
 app.Run();
 
 string Answer(Dictionary<string, string> form)
@@ -95,7 +95,11 @@ async Task Live(WebSocket socket)
         while (socket.State == WebSocketState.Open)
         {
             var received = await socket.ReceiveAsync(buffer, CancellationToken.None);
-            if (received.MessageType == WebSocketMessageType.Close) break;
+            if (received.MessageType == WebSocketMessageType.Close)
+            {
+                await socket.CloseOutputAsync(WebSocketCloseStatus.NormalClosure, null, CancellationToken.None);
+                break;
+            }
             string json = Encoding.UTF8.GetString(buffer, 0, received.Count);
             Log("live received " + json);
             var message = JsonSerializer.Deserialize<Dictionary<string, JsonElement>>(json);

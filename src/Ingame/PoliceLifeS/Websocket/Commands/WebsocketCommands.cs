@@ -23,6 +23,7 @@ namespace PoliceLifeS.Scripts.Websocket.Commands
         {
             if (Main.websocket.GetWebSocketState() == WebSocketState.Open)
             {
+                Main.websocket.GetCancellationTokenSource().Cancel(); // ListenAsync stops reconnecting
                 Main.websocket.DisconnectAsync().Wait();
             }
         }
