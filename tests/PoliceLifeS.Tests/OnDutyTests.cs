@@ -17,7 +17,6 @@ namespace PoliceLifeS.Tests
         {
             this.game = game;
             GameFixture.Until(() => PlayerAuthenticate.isLogged);
-            int mark = GameFixture.ServerMark;
             if (Main.offDuty) game.Send("duty on");
             GameFixture.Until(() => !Main.offDuty);
             game.Send("release Capital", "leave", "revive", "at 0 0 70");
