@@ -14,6 +14,7 @@ namespace PoliceLifeS.Tests
     // One plug-in a process, as in the game: a fresh game folder, then the host loads PoliceLifeS and ticks frames.
     public class GameFixture
     {
+        public const string IniFile = "Plugins/LSPDFR/PoliceLifeS/PoliceLifeS.ini";
         public static readonly List<string> Server = new List<string>();
         public const string Ini = "[SpeedoGaugeFuel]\npositionX=100\n[Settings]\nonline=true\n[Account]\nofficerName=Jones\npersonalPassword=secret2\n";
 
@@ -31,7 +32,7 @@ namespace PoliceLifeS.Tests
                 File.Copy(png, to);
             }
             Process.Start("ln", "-s Plugins " + Path.Combine(game, "plugins")).WaitForExit();
-            File.WriteAllText(Path.Combine(game, "Plugins/LSPDFR/PoliceLifeS/PoliceLifeS.ini"), Ini);
+            File.WriteAllText(Path.Combine(game, IniFile), Ini);
             Directory.SetCurrentDirectory(game);
             Host.Start(typeof(Main).Assembly);
             Until(() => Scripts.CreateStations.stations.Count == 11, 25);
@@ -60,7 +61,7 @@ namespace PoliceLifeS.Tests
         public static void ExpectServer(int mark, params string[] fragments)
         {
             try { Until(() => { lock (Server) return Server.Skip(mark).Any(l => fragments.All(l.Contains)); }); }
-            catch (Xunit.Sdk.XunitException) { lock (Server) throw new Xunit.Sdk.XunitException("The server got no " + string.Join(" + ", fragments) + ":\n" + string.Join("\n", Server.Skip(mark))); }
+            catch (Xunit.Sdk.XunitException) { lock (Host.Output) File.WriteAllLines("/tmp/host-output.txt", Host.Output); lock (Server) throw new Xunit.Sdk.XunitException("The server got no " + string.Join(" + ", fragments) + ":\n" + string.Join("\n", Server.Skip(mark))); }
         }
 
         public static int ServerMark { get { lock (Server) return Server.Count; } }

@@ -15,7 +15,6 @@ namespace PoliceLifeS.Tests
     [Collection("game")]
     public class LiveServerTests
     {
-        private const string IniFile = "Plugins/LSPDFR/PoliceLifeS/PoliceLifeS.ini";
         private readonly GameFixture game;
 
         public LiveServerTests(GameFixture game) { this.game = game; }
@@ -34,8 +33,8 @@ namespace PoliceLifeS.Tests
         [Fact]
         public void PlayersAreAuthorizedByTokenSeeEachOtherAndDisconnectForGood()
         {
-            string ini = File.ReadAllText(IniFile);
-            File.WriteAllText(IniFile, GameFixture.Ini + "userAuthToken=token-jones\n");
+            string ini = File.ReadAllText(GameFixture.IniFile);
+            File.WriteAllText(GameFixture.IniFile, GameFixture.Ini + "userAuthToken=token-jones\n");
             int mark = game.Mark;
             Main.websocket = new Websocket("ws://127.0.0.1:" + GameFixture.Port + "/", 10);
             Assert.True(Main.websocket.ConnectAsync().Result);
@@ -62,10 +61,10 @@ namespace PoliceLifeS.Tests
             game.Expect(mark, 10, "[Log] [INFO] Disconnect from PoliceLifeS");
             Assert.True(Main.websocket.GetCancellationTokenSource().IsCancellationRequested);
 
-            File.WriteAllText(IniFile, GameFixture.Ini + "onlineLiveServer=false\n");
+            File.WriteAllText(GameFixture.IniFile, GameFixture.Ini + "onlineLiveServer=false\n");
             GameFieber_Server.LoginByUserAuthToken(Main.websocket).Wait();
             game.Expect(mark, 5, "[Notification]", "You disabled the Online-Mode");
-            File.WriteAllText(IniFile, ini);
+            File.WriteAllText(GameFixture.IniFile, ini);
         }
 
         private static void Send(ClientWebSocket socket, string json)

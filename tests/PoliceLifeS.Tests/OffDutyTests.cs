@@ -138,6 +138,7 @@ namespace PoliceLifeS.Tests
             game.Send("press D2", "press D2"); // the menu reads its keys every other frame
             game.Expect(mark, 5, "I cook a hotdog for you");
             GameFixture.Until(() => Main.myPlayer.playerLife > 99f);
+            GameFixture.Until(() => HungerManager.SelectPlayerLife().playerLife > 99f); // saved right after eating
             Assert.InRange(HungerManager.SelectPlayerLife().playerLife, 99f, 100f);
         }
 

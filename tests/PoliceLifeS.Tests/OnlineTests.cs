@@ -8,15 +8,23 @@ namespace PoliceLifeS.Tests
     [Collection("game")]
     public class OnlineTests
     {
-        private const string IniFile = "Plugins/LSPDFR/PoliceLifeS/PoliceLifeS.ini";
         private readonly GameFixture game;
 
         public OnlineTests(GameFixture game) { this.game = game; }
 
         private void LoginWith(string ini)
         {
-            File.WriteAllText(IniFile, ini);
+            File.WriteAllText(GameFixture.IniFile, ini);
             PlayerAuthenticate.Login();
+        }
+
+        // Logs Jones in again and waits until the account is loaded (its login bonus answer comes after that).
+        private void LoginAsJonesAgain()
+        {
+            int mark = game.Mark;
+            LoginWith(GameFixture.Ini);
+            game.Expect(mark, 10, "[Notification]", "logged in ~b~Officer~s~ Jones");
+            game.Expect(mark, 10, "[Notification]", "~g~+5 ~s~EXP - Reason: Login Bonus");
         }
 
         [Fact]
@@ -30,9 +38,8 @@ namespace PoliceLifeS.Tests
             GameFixture.Until(() => Main.myPlayer.playerMoney == 5000);
             mark = game.Send("hold Capital");
             game.Expect(mark, 5, "[Text] Money:~g~5000$");
-            mark = game.Send("release Capital");
-            LoginWith(GameFixture.Ini);
-            game.Expect(mark, 10, "[Notification]", "logged in ~b~Officer~s~ Jones");
+            game.Send("release Capital");
+            LoginAsJonesAgain();
         }
 
         [Fact]
@@ -44,8 +51,7 @@ namespace PoliceLifeS.Tests
             Assert.False(PlayerAuthenticate.isLogged);
             LoginWith(GameFixture.Ini.Replace("online=true", "online=false"));
             game.Expect(mark, 10, "[Notification]", "You have disabled the online mode");
-            LoginWith(GameFixture.Ini);
-            GameFixture.Until(() => PlayerAuthenticate.isLogged);
+            LoginAsJonesAgain();
         }
 
         [Fact]
