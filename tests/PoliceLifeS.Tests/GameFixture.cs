@@ -12,7 +12,7 @@ using Xunit;
 namespace PoliceLifeS.Tests
 {
     // One plug-in a process, as in the game: a fresh game folder, then the host loads PoliceLifeS and ticks frames.
-    public class GameFixture
+    public class GameFixture : IDisposable
     {
         public const string IniFile = "Plugins/LSPDFR/PoliceLifeS/PoliceLifeS.ini";
         public static readonly List<string> Server = new List<string>();
@@ -48,15 +48,17 @@ namespace PoliceLifeS.Tests
             string root = AppDomain.CurrentDomain.BaseDirectory;
             while (!Directory.Exists(Path.Combine(root, "stubs/GameServer"))) root = Path.GetDirectoryName(root.TrimEnd('/'));
             string dll = Directory.GetFiles(Path.Combine(root, "stubs/GameServer/bin"), "GameServer.dll", SearchOption.AllDirectories).First();
-            Process server = Process.Start(new ProcessStartInfo("dotnet", dll + " --http " + Port) { UseShellExecute = false, RedirectStandardOutput = true });
+            server = Process.Start(new ProcessStartInfo("dotnet", dll + " --http " + Port) { UseShellExecute = false, RedirectStandardOutput = true });
             server.OutputDataReceived += (s, e) => { if (e.Data != null) lock (Server) Server.Add(e.Data); };
             server.BeginOutputReadLine();
-            AppDomain.CurrentDomain.ProcessExit += (s, e) => server.Kill();
             Until(() => { lock (Server) return Server.Contains("GameServer ready"); });
             Environment.SetEnvironmentVariable("http_proxy", "http://127.0.0.1:" + Port);
         }
 
         public static int Port;
+        private static Process server;
+
+        public void Dispose() { server.Kill(); }
 
         public static void ExpectServer(int mark, params string[] fragments)
         {
