@@ -63,7 +63,7 @@ namespace PoliceLifeS.Tests
         public static void ExpectServer(int mark, params string[] fragments)
         {
             try { Until(() => { lock (Server) return Server.Skip(mark).Any(l => fragments.All(l.Contains)); }); }
-            catch (Xunit.Sdk.XunitException) { lock (Host.Output) File.WriteAllLines("/tmp/host-output.txt", Host.Output); lock (Server) throw new Xunit.Sdk.XunitException("The server got no " + string.Join(" + ", fragments) + ":\n" + string.Join("\n", Server.Skip(mark))); }
+            catch (Xunit.Sdk.XunitException) { lock (Server) throw new Xunit.Sdk.XunitException("The server got no " + string.Join(" + ", fragments) + ":\n" + string.Join("\n", Server.Skip(mark))); }
         }
 
         public static int ServerMark { get { lock (Server) return Server.Count; } }
@@ -91,7 +91,6 @@ namespace PoliceLifeS.Tests
                     if (line != null) return line;
                 }
             }
-            lock (Host.Output) File.WriteAllLines("/tmp/host-output.txt", Host.Output);
             throw new Xunit.Sdk.XunitException("No line with " + string.Join(" + ", fragments) + " printed in " + seconds + " s:\n" + string.Join("\n", Host.Output.Skip(mark)));
         }
 

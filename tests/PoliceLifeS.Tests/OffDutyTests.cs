@@ -37,11 +37,11 @@ namespace PoliceLifeS.Tests
         [Fact]
         public void SettingsComeFromTheIniFilesAndABadOneFallsBackToDefaultsWithANotice()
         {
-            Assert.Contains("ViewOverlay=CapsLock", File.ReadAllText("Plugins/LSPDFR/PoliceLifeS/Keys.ini"));
+            string keys = File.ReadAllText("Plugins/LSPDFR/PoliceLifeS/Keys.ini");
+            Assert.Contains("ViewOverlay=CapsLock", keys);
             Assert.Equal(System.Windows.Forms.Keys.CapsLock, ReadIniFile.ViewOverlayKey);
             Assert.Equal("100", ReadIniFile.posX);
 
-            string keys = File.ReadAllText("Plugins/LSPDFR/PoliceLifeS/Keys.ini");
             File.WriteAllText("Plugins/LSPDFR/PoliceLifeS/Keys.ini", keys.Replace("ShiftWorkStart=Y", "ShiftWorkStart=NoSuchKey"));
             int mark = game.Mark;
             ReadIniFile.ReadIni();
