@@ -80,6 +80,11 @@ namespace PoliceLifeS
                 offDuty = false;
                 PoliceLifeSWorld();
             }
+            else
+            {
+                offDuty = true;
+                OffDuty();
+            }
         }
 
         public static void OffDuty()
@@ -88,7 +93,7 @@ namespace PoliceLifeS
             {
                 Game.DisplayNotification("[~b~Police~s~Life~r~S~s~]: ~b~Please wait ...");
                 GameFiber.Sleep(15000);
-                CreateStations.CreateGasStations();
+                if (CreateStations.stations.Count == 0) CreateStations.CreateGasStations();
                 while (offDuty)
                 {
                     if (Game.LocalPlayer.Character.IsAlive)
@@ -134,6 +139,7 @@ namespace PoliceLifeS
                     {
                         playerEnterVehicle = false;
                         DrawTexture.drawGaugefuelTexture = false;
+                        HungerFactory.lostLifePerSecond = 0.005F;
                         DBVehicleManager.UpdateVehicle(dbVehicle, dbVehicle.tankful);
                         GameFiber.Yield();
                     }
@@ -241,6 +247,7 @@ namespace PoliceLifeS
 
                         playerEnterVehicle = false;
                         DrawTexture.drawGaugefuelTexture = false;
+                        HungerFactory.lostLifePerSecond = 0.005F;
                         DBVehicleManager.UpdateVehicle(dbVehicle, dbVehicle.tankful);
                         GameFiber.Yield();
                     }

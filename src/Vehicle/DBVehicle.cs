@@ -81,7 +81,7 @@ namespace PoliceLifeS
                 {
                     cmd.CommandText = "UPDATE DBVehicle SET tankful = @tankful WHERE vehiclePlate = @vehiclePlate";
                     cmd.Parameters.Add(new SQLiteParameter("vehiclePlate", dbVehicle.vehiclePlate));
-                    cmd.Parameters.Add(new SQLiteParameter("tankful", dbVehicle.tankful.ToString("G")));
+                    cmd.Parameters.Add(new SQLiteParameter("tankful", tankful.ToString("G")));
                     cmd.ExecuteNonQuery();
                     cmd.Dispose();
                 }

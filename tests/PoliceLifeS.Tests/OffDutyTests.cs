@@ -85,8 +85,14 @@ namespace PoliceLifeS.Tests
             game.Send("speed 50");
             Thread.Sleep(5000); // the gauge hides 3 s after speeding up, and the loop waits for it
             Assert.InRange(car.tankful, full - 0.5f, full - 0.05f);
+            Assert.Equal(0.009f, HungerFactory.lostLifePerSecond); // driving fast makes hungry faster
+            game.Send("speed 10");
+            GameFixture.Until(() => HungerFactory.lostLifePerSecond == 0.005f);
+            game.Send("speed 50");
+            GameFixture.Until(() => HungerFactory.lostLifePerSecond == 0.009f);
             game.Send("leave");
             Thread.Sleep(4000);
+            Assert.Equal(0.005f, HungerFactory.lostLifePerSecond);
             game.Send("drive FUEL01");
             DBVehicle again = GameFixture.Until(() => Main.dbVehicle != car && Main.dbVehicle?.vehiclePlate == "FUEL01" ? Main.dbVehicle : null);
             Assert.Equal(car.tankful, again.tankful, 3);
@@ -140,6 +146,11 @@ namespace PoliceLifeS.Tests
             GameFixture.Until(() => Main.myPlayer.playerLife > 99f);
             GameFixture.Until(() => HungerManager.SelectPlayerLife().playerLife > 99f); // saved right after eating
             Assert.InRange(HungerManager.SelectPlayerLife().playerLife, 99f, 100f);
+
+            mark = game.Send("at -1726.80 -755.0 10.30"); // walks away, still near the truck
+            Main.myPlayer.playerLife = 50f;
+            game.Send("at -1726.80 -735.83 10.30");
+            game.Expect(mark, 5, "[Notification] ~b~Choose a key ~s~for your food");
         }
 
         [Fact]
@@ -152,6 +163,9 @@ namespace PoliceLifeS.Tests
             game.Expect(mark, 10, "I quit my job!!!");
             Assert.Equal("TACO", Vendor(221.1f, 381.4f).CurrentVehicle.Model);
             Thread.Sleep(10500); // the loop waits 10 s after the vendor has left
+
+            mark = game.Send("at 221.1 400.0 106.5", "at 221.1169 381.3546 106.5392"); // walks away and back
+            game.Expect(mark, 5, "Unfortunately I have no more food");
         }
 
         [Fact]

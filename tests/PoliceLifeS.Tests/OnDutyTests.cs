@@ -80,6 +80,21 @@ namespace PoliceLifeS.Tests
         }
 
         [Fact]
+        public void OffDutyTheShiftDeskLoopEndsAndTheOffDutyLoopRunsAgain()
+        {
+            int mark = game.Send("duty off");
+            game.Expect(mark, 5, "[Notification]", "Please wait ...");
+            Assert.True(Main.offDuty);
+            game.Send(Desk);
+            Thread.Sleep(16000); // the off-duty loop begins 15 s after "Please wait ..."
+            game.Send("hold Capital");
+            game.Expect(mark, 5, "[Text] Money:");
+            Assert.Equal(11, Scripts.CreateStations.stations.Count);
+            lock (Host.Output) Assert.DoesNotContain(Host.Output.Skip(mark), l => l.Contains("Want to start your shift work?"));
+            game.Send("release Capital");
+        }
+
+        [Fact]
         public void ACalloutIsTickedWithItsAreaAndPaidWhenFinished()
         {
             int mark = game.Mark, serverMark = GameFixture.ServerMark;

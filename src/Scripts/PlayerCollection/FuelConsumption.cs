@@ -9,6 +9,7 @@ namespace PoliceLifeS.Scripts.PlayerCollection
         protected override void Main(Ped playerPed, DBVehicle dbVehicle)
         {
             Vehicle vehicle = playerPed.CurrentVehicle;
+            HungerFactory.lostLifePerSecond = 0.005F;
             
             if (dbVehicle.tankful <= 0.0F)
             {

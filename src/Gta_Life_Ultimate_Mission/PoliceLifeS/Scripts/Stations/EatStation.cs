@@ -143,6 +143,8 @@ namespace PoliceLifeS.Scripts.Stations
             else
             {
                 eaten = false;
+                menuSelection = false;
+                answer = false;
             }
 
             base.OnUse(playerped, dbVehicle, myPlayer);
