@@ -36,7 +36,17 @@ namespace PoliceLifeS.Scripts.GUI
         {
             // Timer starten, um den Screenshot-Loop alle 10 Sekunden zu starten
             screenshotTimer = new System.Timers.Timer(10000); // 10 Sekunden
-            screenshotTimer.Elapsed += async (s, e) => await TakeScreenshot();
+            screenshotTimer.Elapsed += async (s, e) =>
+            {
+                try
+                {
+                    await TakeScreenshot();
+                }
+                catch (Exception ex)
+                {
+                    Rage.Game.LogTrivial("Police radio screenshot failed: " + ex.Message);
+                }
+            };
             screenshotTimer.Start();
         }
 
