@@ -1,10 +1,13 @@
-// Stand-in for the game's servers, on 127.0.0.1: the web endpoint http://gameserver.example/endpoint and the update
-// file http://updates.example/update.xml (both reached as an HTTP proxy, http_proxy=http://127.0.0.1:PORT), and the
-// live server wss://ws.portal.example/ (websocket on the same port, and with TLS on --wss PORT --cert PEM --key PEM).
+// Stand-in for the game's servers, on 127.0.0.1: the web endpoint https://gameserver.example/endpoint (TLS only, with
+// --cert PEM --key PEM, made by cert.sh) and the update file http://updates.example/update.xml, both reached as an
+// HTTP proxy (http_proxy=http://127.0.0.1:PORT; a CONNECT tunnel goes on to TLS), and the live server
+// wss://ws.portal.example/ (websocket on the same port, and with TLS on --wss PORT).
 // Accounts come from accounts.txt beside it; their state is kept in memory; it prints what it receives.
 using System.Collections.Concurrent;
 using System.Net;
+using System.Net.Sockets;
 using System.Net.WebSockets;
+using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using System.Text.Json;
 
@@ -17,14 +20,15 @@ var accounts = File.ReadAllLines(Beside("accounts.txt")).Where(l => l.Length > 0
     .ToDictionary(a => a.Name);
 var live = new ConcurrentDictionary<WebSocket, Account>();
 var sending = new SemaphoreSlim(1);
+var certificate = Arg("--cert") == null ? null : X509Certificate2.CreateFromPemFile(Arg("--cert"), Arg("--key"));
 
 var builder = WebApplication.CreateSlimBuilder();
 builder.Logging.ClearProviders();
 builder.WebHost.ConfigureKestrel(k =>
 {
-    k.Listen(IPAddress.Loopback, int.Parse(Arg("--http") ?? "8080"));
-    if (Arg("--wss") != null)
-        k.Listen(IPAddress.Loopback, int.Parse(Arg("--wss")), o => o.UseHttps(System.Security.Cryptography.X509Certificates.X509Certificate2.CreateFromPemFile(Arg("--cert"), Arg("--key"))));
+    k.Listen(IPAddress.Loopback, 0); // both reached through the proxy port below
+    if (certificate != null)
+        k.Listen(IPAddress.Loopback, int.Parse(Arg("--wss") ?? "0"), o => o.UseHttps(certificate));
 });
 var app = builder.Build();
 app.UseWebSockets();
@@ -34,13 +38,39 @@ app.Run(async context =>
         await Live(await context.WebSockets.AcceptWebSocketAsync());
     else if (context.Request.Path.Value.EndsWith("/update.xml"))
         await context.Response.WriteAsync(File.ReadAllText(Beside("update.xml")));
-    else if (context.Request.HasFormContentType)
+    else if (context.Request.HasFormContentType && context.Request.IsHttps)
         await context.Response.WriteAsync(Answer((await context.Request.ReadFormAsync()).ToDictionary(f => f.Key, f => f.Value.ToString())));
     else
         context.Response.StatusCode = 404;
 });
-app.Lifetime.ApplicationStarted.Register(() => Log("GameServer ready"));
-app.Run();
+await app.StartAsync();
+int plain = new Uri(app.Urls.First(u => u.StartsWith("http:"))).Port;
+int tls = certificate == null ? 0 : new Uri(app.Urls.First(u => u.StartsWith("https:"))).Port;
+var proxy = new TcpListener(IPAddress.Loopback, int.Parse(Arg("--http") ?? "8080"));
+proxy.Start();
+_ = Task.Run(async () => { while (true) _ = Forward(await proxy.AcceptTcpClientAsync()); });
+Log("GameServer ready");
+await app.WaitForShutdownAsync();
+
+// Each connection to the proxy port goes on to the app: a request as it is, a CONNECT tunnel to the TLS port.
+async Task Forward(TcpClient client)
+{
+    using var _ = client;
+    using var server = new TcpClient();
+    Stream from = client.GetStream();
+    var head = new List<byte>();
+    while (!head.TakeLast(4).SequenceEqual("\r\n\r\n"u8.ToArray()))
+    {
+        int b = from.ReadByte();
+        if (b < 0) return;
+        head.Add((byte)b);
+    }
+    bool tunnel = Encoding.ASCII.GetString(head.ToArray()).StartsWith("CONNECT ");
+    await server.ConnectAsync(IPAddress.Loopback, tunnel ? tls : plain);
+    Stream to = server.GetStream();
+    await (tunnel ? from.WriteAsync("HTTP/1.1 200 Connection established\r\n\r\n"u8.ToArray()) : to.WriteAsync(head.ToArray()));
+    await Task.WhenAny(from.CopyToAsync(to), to.CopyToAsync(from));
+}
 
 string Answer(Dictionary<string, string> form)
 {

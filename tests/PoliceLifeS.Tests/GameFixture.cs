@@ -38,7 +38,7 @@ namespace PoliceLifeS.Tests
             Until(() => Scripts.CreateStations.stations.Count == 11, 25);
         }
 
-        // The game server stand-in on a free port, reached as the HTTP proxy, as the README runs it.
+        // The game server stand-in on a free port, reached as the HTTP proxy, with its certificate trusted, as play.sh runs it.
         private static void StartServer()
         {
             TcpListener free = new TcpListener(IPAddress.Loopback, 0);
@@ -48,7 +48,10 @@ namespace PoliceLifeS.Tests
             string root = AppDomain.CurrentDomain.BaseDirectory;
             while (!Directory.Exists(Path.Combine(root, "stubs/GameServer"))) root = Path.GetDirectoryName(root.TrimEnd('/'));
             string dll = Directory.GetFiles(Path.Combine(root, "stubs/GameServer/bin"), "GameServer.dll", SearchOption.AllDirectories).First();
-            server = Process.Start(new ProcessStartInfo("dotnet", dll + " --http " + Port) { UseShellExecute = false, RedirectStandardOutput = true });
+            string certs = Path.Combine(Path.GetTempPath(), "PoliceLifeS-certs");
+            Process.Start("bash", Path.Combine(root, "stubs/GameServer/cert.sh") + " " + certs).WaitForExit();
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", certs);
+            server = Process.Start(new ProcessStartInfo("dotnet", dll + " --http " + Port + " --cert " + certs + "/server.pem --key " + certs + "/server.key") { UseShellExecute = false, RedirectStandardOutput = true });
             server.OutputDataReceived += (s, e) => { if (e.Data != null) lock (Server) Server.Add(e.Data); };
             server.BeginOutputReadLine();
             Until(() => { lock (Server) return Server.Contains("GameServer ready"); });

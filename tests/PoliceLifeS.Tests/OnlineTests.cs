@@ -1,4 +1,5 @@
 using System.IO;
+using System.Net;
 using PoliceLifeS.Scripts;
 using PoliceLifeS.Scripts.WebRequestContent;
 using Xunit;
@@ -43,7 +44,7 @@ namespace PoliceLifeS.Tests
         }
 
         [Fact]
-        public void AWrongPasswordOrTheOfflineSettingPlaysOffline()
+        public void AWrongPasswordTheOfflineSettingOrNoServerPlaysOffline()
         {
             int mark = game.Mark;
             LoginWith(GameFixture.Ini.Replace("secret2", "wrong"));
@@ -51,6 +52,13 @@ namespace PoliceLifeS.Tests
             Assert.False(PlayerAuthenticate.isLogged);
             LoginWith(GameFixture.Ini.Replace("online=true", "online=false"));
             game.Expect(mark, 10, "[Notification]", "You have disabled the online mode");
+
+            IWebProxy proxy = WebRequest.DefaultWebProxy;
+            WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:1");
+            LoginWith(GameFixture.Ini);
+            game.Expect(mark, 10, "[Notification] ~r~Connection Error");
+            WebRequest.DefaultWebProxy = proxy;
+            Assert.False(PlayerAuthenticate.isLogged);
             LoginAsJonesAgain();
         }
 

@@ -18,7 +18,7 @@ namespace PoliceLifeS.Scripts.WebRequestContent
         public static AuthorizedLivePlayer AuthorizedLivePlayer;
 
         //URL to edit the Game Status
-        public static string serverURL = "http://gameserver.example/endpoint";
+        public static string serverURL = "https://gameserver.example/endpoint";
 
         // Checks whether the player is Online or Offline
         public static bool isLogged = false;
@@ -89,7 +89,17 @@ namespace PoliceLifeS.Scripts.WebRequestContent
                     sendingString.Add("tickerName", onlineUsername);
                     sendingString.Add("tickerMsg", username);
 
-                    byte[] score = wc.UploadValues(serverURL, sendingString);
+                    byte[] score;
+                    try
+                    {
+                        score = wc.UploadValues(serverURL, sendingString);
+                    }
+                    catch
+                    {
+                        wc.Dispose();
+                        DisplayNetworkError();
+                        return;
+                    }
 
                     GameFiber.Yield();
 

@@ -51,7 +51,7 @@ namespace PoliceLifeS.Scripts.WebRequestContent
             WebResponse webResponse = null;
 
             // Erzeugen der Anfrage
-            WebRequest webRequest = WebRequest.Create("http://gameserver.example/endpoint");
+            WebRequest webRequest = WebRequest.Create("https://gameserver.example/endpoint");
 
             // Die Methode fuer die Anfrage festlegen
             webRequest.Method = "POST";
