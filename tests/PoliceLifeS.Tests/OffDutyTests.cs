@@ -164,7 +164,8 @@ namespace PoliceLifeS.Tests
             Assert.Equal("TACO", Vendor(221.1f, 381.4f).CurrentVehicle.Model);
             Thread.Sleep(10500); // the loop waits 10 s after the vendor has left
 
-            mark = game.Send("at 221.1 400.0 106.5", "at 221.1169 381.3546 106.5392"); // walks away and back
+            mark = game.Send("at 221.1 400.0 106.5"); // walks away, still near the truck, and back
+            game.Send("at 221.1169 381.3546 106.5392");
             game.Expect(mark, 5, "Unfortunately I have no more food");
         }
 
