@@ -191,7 +191,7 @@ namespace PoliceLifeS
                 {
                     LiveTicker.SendTicker("I am now <font color='green'>onDuty</font>");
 
-                    Blip shiftBlip = new Blip(ShiftWork.shiftPed);
+                    Blip shiftBlip = new Blip(ShiftWork.shiftDeskPosition);
                     shiftBlip.Alpha = 1f;
                     shiftBlip.Scale = 0.8f;
                     shiftBlip.Sprite = (BlipSprite)56;
@@ -252,7 +252,7 @@ namespace PoliceLifeS
                         GameFiber.Yield();
                     }
 
-                    if (Vector3.Distance(ShiftWork.shiftPed, Game.LocalPlayer.Character.Position) <= 1f && ShiftWork.inShiftWork == false)
+                    if (Vector3.Distance(ShiftWork.shiftDeskPosition, Game.LocalPlayer.Character.Position) <= 1f && ShiftWork.inShiftWork == false)
                     {
                         Game.DisplayHelp("Want to start your shift work? ~g~(Y)es~s~ - ~r~(N)o");
 
@@ -267,7 +267,7 @@ namespace PoliceLifeS
 
                     }
 
-                    else if (Vector3.Distance(ShiftWork.shiftPed, Game.LocalPlayer.Character.Position) <= 1f && ShiftWork.inShiftWork == true)
+                    else if (Vector3.Distance(ShiftWork.shiftDeskPosition, Game.LocalPlayer.Character.Position) <= 1f && ShiftWork.inShiftWork == true)
                     {
                         Game.DisplayHelp("Want to cancel your shift work? ~g~(Y)es~s~ - ~r~(N)o");
                         

@@ -17,9 +17,9 @@ namespace PoliceLifeS.Scripts {
 
                 int money = 50 + (50 * (int)(calloutTime.ElapsedMilliseconds / 60000));
 
-                int moneyPhaseSalary = PoliceLifeS.Scripts.Missions.ShiftWork.inShiftWork ? 10 : 5;
+                int expPerMinute = PoliceLifeS.Scripts.Missions.ShiftWork.inShiftWork ? 10 : 5;
 
-                int exp = 5 + (moneyPhaseSalary * (int)(calloutTime.ElapsedMilliseconds / 60000));
+                int exp = 5 + (expPerMinute * (int)(calloutTime.ElapsedMilliseconds / 60000));
 
                 Main.myPlayer.playerMoney += money;
                 string finishTime = getTime(calloutTime.ElapsedMilliseconds);

@@ -24,10 +24,10 @@ namespace PoliceLifeS.Scripts
             {
                 try
                 {
-                    string urlC = "http://updates.example/update.xml";
+                    string updateFileUrl = "http://updates.example/update.xml";
 
                     XmlDocument xmlDoc = new XmlDocument(); // xmlDoc is the new xml document.
-                    xmlDoc.Load(urlC);
+                    xmlDoc.Load(updateFileUrl);
 
                     newVersion = new Version(xmlDoc.SelectSingleNode("main/version").InnerText); // Get new Version from update.xml
                     url = xmlDoc.SelectSingleNode("main/url").InnerText; // get Download URL for new Version

@@ -125,22 +125,22 @@ namespace PoliceLifeS.Scripts
 
             #endregion
 
-            #region CreateMeatStations
-            EatStation instanceStationEightL = new EatStation(new Vector3(-1724.188f, -735.4903f, 10.14954f), true, 140f);
-            instanceStationEightL.EatPoint.Add(new EatPoint(new Vector3(-1726.796f, -735.8315f, 10.2999f), 10f, 15f));
-            stations.Add(instanceStationEightL);
+            #region CreateEatStations
+            EatStation instanceStationEIGHT = new EatStation(new Vector3(-1724.188f, -735.4903f, 10.14954f), true, 140f);
+            instanceStationEIGHT.eatPoints.Add(new EatPoint(new Vector3(-1726.796f, -735.8315f, 10.2999f), 10f, 15f));
+            stations.Add(instanceStationEIGHT);
 
-            EatStation instanceStationNineD = new EatStation(new Vector3(221.0449f, 383.9409f, 106.5008f), true, 200f);
-            instanceStationNineD.EatPoint.Add(new EatPoint(new Vector3(221.1169f, 381.3546f, 106.5392f), 5f, 80f));
-            stations.Add(instanceStationNineD);
+            EatStation instanceStationNINE = new EatStation(new Vector3(221.0449f, 383.9409f, 106.5008f), true, 200f);
+            instanceStationNINE.eatPoints.Add(new EatPoint(new Vector3(221.1169f, 381.3546f, 106.5392f), 5f, 80f));
+            stations.Add(instanceStationNINE);
 
-            EatStation instanceStationTenD = new EatStation(new Vector3(335.8526f, 3470.799f, 35.4993f), true, 300f);
-            instanceStationTenD.EatPoint.Add(new EatPoint(new Vector3(338.3933f, 3470.682f, 35.63742f), 5f, 140f));
-            stations.Add(instanceStationTenD);
+            EatStation instanceStationTEN = new EatStation(new Vector3(335.8526f, 3470.799f, 35.4993f), true, 300f);
+            instanceStationTEN.eatPoints.Add(new EatPoint(new Vector3(338.3933f, 3470.682f, 35.63742f), 5f, 140f));
+            stations.Add(instanceStationTEN);
 
-            EatStation instanceStationElevenD = new EatStation(new Vector3(27.91558f, 6438.96f, 31.3231f), true, 340f);
-            instanceStationElevenD.EatPoint.Add(new EatPoint(new Vector3(29.583f, 6440.54f, 31.4253f), 5f, 250));
-            stations.Add(instanceStationElevenD);
+            EatStation instanceStationELEVEN = new EatStation(new Vector3(27.91558f, 6438.96f, 31.3231f), true, 340f);
+            instanceStationELEVEN.eatPoints.Add(new EatPoint(new Vector3(29.583f, 6440.54f, 31.4253f), 5f, 250));
+            stations.Add(instanceStationELEVEN);
             #endregion
         }
     }

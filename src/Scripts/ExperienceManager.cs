@@ -23,28 +23,28 @@ namespace PoliceLifeS.Scripts
         {
             if (result.ContainsKey("getPlayerData") && result["getPlayerData"] == true)
             {
-                string text = result["userExp"]?.ToString();
-                string text2 = result["userLevel"]?.ToString();
-                string text3 = result["userMoney"]?.ToString();
-                if (int.TryParse(text, out int result2))
+                string userExp = result["userExp"]?.ToString();
+                string userLevel = result["userLevel"]?.ToString();
+                string userMoney = result["userMoney"]?.ToString();
+                if (int.TryParse(userExp, out int exp))
                 {
-                    Main.myPlayer.playerExp = result2;
+                    Main.myPlayer.playerExp = exp;
                 }
                 else
                 {
                     Main.myPlayer.playerExp = 0;
                 }
-                if (int.TryParse(text2, out int result3))
+                if (int.TryParse(userLevel, out int level))
                 {
-                    Main.myPlayer.playerRang = result3;
+                    Main.myPlayer.playerRang = level;
                 }
                 else
                 {
                     Main.myPlayer.playerRang = 0;
                 }
-                if (int.TryParse(text3, out int result4))
+                if (int.TryParse(userMoney, out int money))
                 {
-                    Main.myPlayer.playerMoney = result4;
+                    Main.myPlayer.playerMoney = money;
                     return;
                 }
                 else

@@ -31,7 +31,7 @@ namespace PoliceLifeS.Tests
         public void OnDutyTheTickerIsToldAndTheShiftDeskGetsABlip()
         {
             GameFixture.ExpectServer(0, "ticker Jones: I am now <font color='green'>onDuty</font>");
-            Assert.Contains(World.Blips.ToArray(), b => b.Position.X == ShiftWork.shiftPed.X && b.Position.Y == ShiftWork.shiftPed.Y);
+            Assert.Contains(World.Blips.ToArray(), b => b.Position.X == ShiftWork.shiftDeskPosition.X && b.Position.Y == ShiftWork.shiftDeskPosition.Y);
         }
 
         [Fact]

@@ -11,7 +11,7 @@ namespace PoliceLifeS.Scripts.Missions
     static class ShiftWork
     {
         public static int timerCountDown = 960;
-        public static Vector3 shiftPed = new Vector3(441.5485f, -975.8276f, 30.68966f);
+        public static Vector3 shiftDeskPosition = new Vector3(441.5485f, -975.8276f, 30.68966f);
         public static bool checkPlayerPosition = true;
         public static bool inShiftWork = false; // <- True , when the Player start ShiftWork
         public static int arrestedPeds = 0;

@@ -20,9 +20,9 @@ namespace PoliceLifeS.Scripts.PlayerCollection
             sendingString.Add("selectExp", PlayerAuthenticate.onlineUsername);
 
             // Start post response
-            byte[] score = wc.UploadValues(PlayerAuthenticate.serverURL, sendingString);
+            byte[] response = wc.UploadValues(PlayerAuthenticate.serverURL, sendingString);
 
-            int setexp = int.Parse(Encoding.UTF8.GetString(score));
+            int setexp = int.Parse(Encoding.UTF8.GetString(response));
             wc.Dispose();
 
             return setexp;
@@ -40,9 +40,9 @@ namespace PoliceLifeS.Scripts.PlayerCollection
             
 
                 // Start post response
-                byte[] score = wc.UploadValues(PlayerAuthenticate.serverURL, sendingString);
+                byte[] response = wc.UploadValues(PlayerAuthenticate.serverURL, sendingString);
 
-                int setrang = int.Parse(Encoding.UTF8.GetString(score));
+                int setrang = int.Parse(Encoding.UTF8.GetString(response));
                 wc.Dispose();
 
             return setrang;
@@ -67,9 +67,9 @@ namespace PoliceLifeS.Scripts.PlayerCollection
                     sendingString.Add("updateExp", PlayerAuthenticate.onlineUsername);
 
                     // Start post response
-                    byte[] score = wc.UploadValues(PlayerAuthenticate.serverURL, sendingString);
+                    byte[] response = wc.UploadValues(PlayerAuthenticate.serverURL, sendingString);
 
-                    string response_string = Encoding.UTF8.GetString(score);
+                    string response_string = Encoding.UTF8.GetString(response);
 
 
 

@@ -17,9 +17,9 @@ namespace PoliceLifeS.Scripts.PlayerCollection
             
             sendingString.Add("selectMoney", PlayerAuthenticate.onlineUsername);
 
-            byte[] score = wc.UploadValues(PlayerAuthenticate.serverURL, sendingString);
+            byte[] response = wc.UploadValues(PlayerAuthenticate.serverURL, sendingString);
 
-            int getmoney = int.Parse(Encoding.UTF8.GetString(score));
+            int getmoney = int.Parse(Encoding.UTF8.GetString(response));
             wc.Dispose();
 
             return getmoney;

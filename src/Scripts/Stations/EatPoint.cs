@@ -14,8 +14,8 @@ namespace PoliceLifeS.Scripts.Stations
             this.position = position;
             this.radius = radius;
             this.heading = heading;
-            Ped burger = new Ped("U_M_Y_BurgerDrug_01", this.position, heading);
-            burger.BlockPermanentEvents = true; 
+            Ped vendor = new Ped("U_M_Y_BurgerDrug_01", this.position, heading);
+            vendor.BlockPermanentEvents = true; 
         }
 
         public bool IsInRange(Vector3 fromPosition)

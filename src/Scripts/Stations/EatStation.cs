@@ -9,7 +9,7 @@ namespace PoliceLifeS.Scripts.Stations
 {
     internal class EatStation : Station
     {
-        public readonly System.Collections.Generic.List<EatPoint> EatPoint;
+        public readonly System.Collections.Generic.List<EatPoint> eatPoints;
         private Vehicle vehicle;
         private bool goodAnswer, badAnswer, answer, menuSelection;
         public bool eaten;
@@ -18,23 +18,23 @@ namespace PoliceLifeS.Scripts.Stations
         {
             if (isVehicle)
             {
-                var v_veh = World.GetClosestEntity(position, 5f, GetEntitiesFlags.ConsiderAllEntities);
-                var v_veh_2 = World.GetClosestEntity(position, 5f, GetEntitiesFlags.ExcludePlayerPed | GetEntitiesFlags.ExcludePlayerVehicle);
-                if (v_veh.Exists()) v_veh.Delete();
-                if (v_veh_2.Exists()) v_veh_2.Delete();
+                var closestEntity = World.GetClosestEntity(position, 5f, GetEntitiesFlags.ConsiderAllEntities);
+                var closestNonPlayerEntity = World.GetClosestEntity(position, 5f, GetEntitiesFlags.ExcludePlayerPed | GetEntitiesFlags.ExcludePlayerVehicle);
+                if (closestEntity.Exists()) closestEntity.Delete();
+                if (closestNonPlayerEntity.Exists()) closestNonPlayerEntity.Delete();
                 vehicle = new Vehicle("TACO", position, heading);
                 GameFiber.Wait(1);
                 vehicle.IsInteriorLightOn = true;
                 vehicle.FuelTankHealth = 0;
                 vehicle.LockStatus = VehicleLockStatus.Locked;
             }
-            EatPoint = new System.Collections.Generic.List<EatPoint>();
+            eatPoints = new System.Collections.Generic.List<EatPoint>();
         }
 
         protected override void OnUse(Ped playerped, DBVehicle dbVehicle, MyPlayer myPlayer)
         {
 
-            if (EatPoint.Any(r => r.IsInRange(playerped.Position)))
+            if (eatPoints.Any(r => r.IsInRange(playerped.Position)))
             {
                 NativeFunction.CallByName<uint>("SET_VEHICLE_DOOR_OPEN", vehicle, 5, false, false); // open burgershop doors
 

@@ -78,7 +78,7 @@ namespace PoliceLifeS.Scripts.WebRequestContent
 
 
                     // Base64-encoded ticker message
-                    string username = PlayerAuthenticate.Base64Encode("I am now as a civilian on the streets");
+                    string tickerMessage = PlayerAuthenticate.Base64Encode("I am now as a civilian on the streets");
 
 
                     WebClient wc = new WebClient();
@@ -87,12 +87,12 @@ namespace PoliceLifeS.Scripts.WebRequestContent
                     sendingString.Add("gameLoginUsername", onlineUsername);
                     sendingString.Add("gameLoginPassword", officerPassword);
                     sendingString.Add("tickerName", onlineUsername);
-                    sendingString.Add("tickerMsg", username);
+                    sendingString.Add("tickerMsg", tickerMessage);
 
-                    byte[] score;
+                    byte[] response;
                     try
                     {
-                        score = wc.UploadValues(serverURL, sendingString);
+                        response = wc.UploadValues(serverURL, sendingString);
                     }
                     catch
                     {
@@ -106,7 +106,7 @@ namespace PoliceLifeS.Scripts.WebRequestContent
 
 
                     // Response get
-                    if (Encoding.UTF8.GetString(score) == "true")
+                    if (Encoding.UTF8.GetString(response) == "true")
                     {
 
                         isLogged = true;
@@ -159,8 +159,8 @@ namespace PoliceLifeS.Scripts.WebRequestContent
                     sendingString.Add("motd", "motd");
 
                     // Start post response
-                    byte[] score = wc.UploadValues(serverURL, sendingString);
-                    string response_string = Encoding.UTF8.GetString(score);
+                    byte[] response = wc.UploadValues(serverURL, sendingString);
+                    string response_string = Encoding.UTF8.GetString(response);
 
                     try
                     {

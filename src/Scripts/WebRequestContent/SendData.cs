@@ -29,8 +29,8 @@ namespace PoliceLifeS.Scripts.WebRequestContent
 
 
                     // Start post response
-                    byte[] score = wc.UploadValues(PlayerAuthenticate.serverURL, sendingString);
-                    string response_string = Encoding.UTF8.GetString(score);
+                    byte[] response = wc.UploadValues(PlayerAuthenticate.serverURL, sendingString);
+                    string response_string = Encoding.UTF8.GetString(response);
                     wc.Dispose();
 
 

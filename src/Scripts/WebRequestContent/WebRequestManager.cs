@@ -32,10 +32,10 @@ namespace PoliceLifeS.Scripts.WebRequestContent
                     }
 
                     // Start post response
-                    byte[] score = wc.UploadValues(PlayerAuthenticate.serverURL, sendingString);
+                    byte[] response = wc.UploadValues(PlayerAuthenticate.serverURL, sendingString);
                     wc.Dispose();
 
-                    Dictionary<string, object> result = new JavaScriptSerializer().Deserialize<Dictionary<string, object>>(Encoding.UTF8.GetString(score));
+                    Dictionary<string, object> result = new JavaScriptSerializer().Deserialize<Dictionary<string, object>>(Encoding.UTF8.GetString(response));
                     request.handler(result, request.arguments);
                 }
                 catch
@@ -73,11 +73,11 @@ namespace PoliceLifeS.Scripts.WebRequestContent
             postStream.Close();
 
             // Die Response erhalten
-            System.Net.WebResponse webResponse1 = webRequest.GetResponse();
-            Console.WriteLine(((HttpWebResponse)webResponse1).StatusDescription);
+            System.Net.WebResponse httpResponse = webRequest.GetResponse();
+            Console.WriteLine(((HttpWebResponse)httpResponse).StatusDescription);
 
             // Den ResponseStream anfordern
-            Stream answerStream = webResponse1.GetResponseStream();
+            Stream answerStream = httpResponse.GetResponseStream();
             StreamReader answerReader = new StreamReader(answerStream);
 
             // Den ResponseStream auslesen
@@ -89,7 +89,7 @@ namespace PoliceLifeS.Scripts.WebRequestContent
             // Die Streams wieder schliessen
             answerReader.Close();
             answerStream.Close();
-            webResponse1.Close();
+            httpResponse.Close();
 
             // Das WebResponse-Objekt zurueckgeben
             return webResponse;
