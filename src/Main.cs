@@ -55,7 +55,7 @@ namespace PoliceLifeS
                 ReadIniFile.ReadIni();
 
                 // Create the database file when it is not there.
-                if (!File.Exists("plugins/LSPDFR/PoliceLifeS/Database/PoliceLifeS.db"))
+                if (!File.Exists(Scripts.DatabaseContent.DatabaseManager.dataSource))
                 {
                     Scripts.DatabaseContent.DatabaseManager.CreateDatabaseFile();
                 }
@@ -89,7 +89,7 @@ namespace PoliceLifeS
 
         public static void OffDuty()
         {
-            GameFiber thread = GameFiber.StartNew(delegate
+            GameFiber.StartNew(delegate
             {
                 Game.DisplayNotification("[~b~Police~s~Life~r~S~s~]: ~b~Please wait ...");
                 GameFiber.Sleep(15000);
@@ -185,7 +185,7 @@ namespace PoliceLifeS
 
         public static void PoliceLifeSWorld()
         {
-            GameFiber thread = GameFiber.StartNew(delegate
+            GameFiber.StartNew(delegate
             {
                 GameFiber.StartNew(delegate
                 {

@@ -1,6 +1,4 @@
-using Microsoft.CSharp.RuntimeBinder;
 using System.Collections.Generic;
-using System.Runtime.CompilerServices;
 namespace PoliceLifeS.Scripts
 {
     internal static class ExperienceManager
@@ -126,7 +124,7 @@ namespace PoliceLifeS.Scripts
                 List<KeyValuePair<string, string>> list = new List<KeyValuePair<string, string>>
                 {
                     new KeyValuePair<string, string>("Methode", "CalloutLog"),
-                    new KeyValuePair<string, string>("CallName", callName.ToString()),
+                    new KeyValuePair<string, string>("CallName", callName),
                     new KeyValuePair<string, string>("CallDuration", callDuration.ToString())
                 };
                 WebRequestContent.WebRequestManager.RequestResponseObject request = new WebRequestContent.WebRequestManager.RequestResponseObject();

@@ -39,7 +39,7 @@ namespace PoliceLifeS.Scripts
                     Game.LogTrivial("RAGEPluginHook doesn't exist.");
                 }
 
-                Game.LogTrivial("Rage Version: " + rageFileVersion.ProductVersion.ToString());
+                Game.LogTrivial("Rage Version: " + rageFileVersion.ProductVersion);
                 Game.DisplayNotification("PoliceLifeS unable to detect RPH installation. Please send me your logfile.");
                 correctVersion = false;
             }

@@ -8,7 +8,7 @@ namespace PoliceLifeS.Scripts.DatabaseContent
 
         public static void CreateDatabaseFile()
         {
-            SQLiteConnection.CreateFile(@"plugins/LSPDFR/PoliceLifeS/Database/PoliceLifeS.db");
+            SQLiteConnection.CreateFile(dataSource);
 
             SQLiteConnection dbConnection = new SQLiteConnection();
             dbConnection.ConnectionString = @"Data Source=" + dataSource;

@@ -13,24 +13,24 @@ namespace PoliceLifeS.Scripts.GUI
         {
 
             // Set the font
-            NativeFunction.CallByHash<uint>(0x66E0276CC5F6B9DA, new NativeArgument[] { (int)1 });
+            NativeFunction.CallByHash<uint>(0x66E0276CC5F6B9DA, new NativeArgument[] { 1 });
 
             // Set the Font Size
-            NativeFunction.CallByHash<uint>(0x07C837F9A01C34C9, new NativeArgument[] { (float)1f, (float)1f });
+            NativeFunction.CallByHash<uint>(0x07C837F9A01C34C9, new NativeArgument[] { 1f, 1f });
 
             //white - editor
-            NativeFunction.CallByHash<uint>(0xBE6B23FFA53FB442, new NativeArgument[] { (int)255, (int)255, (int)255, (int)255 });
-            NativeFunction.CallByHash<uint>(0xC02F4DBFB51D988B, new NativeArgument[] { (int)1 });
+            NativeFunction.CallByHash<uint>(0xBE6B23FFA53FB442, new NativeArgument[] { 255, 255, 255, 255 });
+            NativeFunction.CallByHash<uint>(0xC02F4DBFB51D988B, new NativeArgument[] { 1 });
 
             // Shadow and edge
-            NativeFunction.CallByHash<uint>(0x465C84BC39F1C351, new NativeArgument[] { (int)0, (int)0, (int)0, (int)0, (int)0 });
+            NativeFunction.CallByHash<uint>(0x465C84BC39F1C351, new NativeArgument[] { 0, 0, 0, 0, 0 });
 
-            NativeFunction.CallByHash<uint>(0x441603240D202FA6, new NativeArgument[] { (int)0, (int)0, (int)0, (int)0, (int)0 });
-            NativeFunction.CallByHash<uint>(0x25FBB336DF1804CB, new NativeArgument[] { (string)"STRING" });
-            NativeFunction.CallByHash<uint>(0x6C188BE134E074AA, new NativeArgument[] { (string)"Money:~g~" + Main.myPlayer.playerMoney.ToString() + "$" });
+            NativeFunction.CallByHash<uint>(0x441603240D202FA6, new NativeArgument[] { 0, 0, 0, 0, 0 });
+            NativeFunction.CallByHash<uint>(0x25FBB336DF1804CB, new NativeArgument[] { "STRING" });
+            NativeFunction.CallByHash<uint>(0x6C188BE134E074AA, new NativeArgument[] { "Money:~g~" + Main.myPlayer.playerMoney.ToString() + "$" });
 
             // Cordination
-            NativeFunction.CallByHash<uint>(0xCD015E5BB0D96A57, new NativeArgument[] { (float)0.8f, (float)0.03f });
+            NativeFunction.CallByHash<uint>(0xCD015E5BB0D96A57, new NativeArgument[] { 0.8f, 0.03f });
         }
 
 
@@ -38,24 +38,24 @@ namespace PoliceLifeS.Scripts.GUI
         {
 
             // Set the font
-            NativeFunction.CallByHash<uint>(0x66E0276CC5F6B9DA, new NativeArgument[] { (int)1 });
+            NativeFunction.CallByHash<uint>(0x66E0276CC5F6B9DA, new NativeArgument[] { 1 });
 
             // Set the Font Size
-            NativeFunction.CallByHash<uint>(0x07C837F9A01C34C9, new NativeArgument[] { (float)1f, (float)1f });
+            NativeFunction.CallByHash<uint>(0x07C837F9A01C34C9, new NativeArgument[] { 1f, 1f });
 
             //white - editor
-            NativeFunction.CallByHash<uint>(0xBE6B23FFA53FB442, new NativeArgument[] { (int)255, (int)255, (int)255, (int)255 });
-            NativeFunction.CallByHash<uint>(0xC02F4DBFB51D988B, new NativeArgument[] { (int)1 });
+            NativeFunction.CallByHash<uint>(0xBE6B23FFA53FB442, new NativeArgument[] { 255, 255, 255, 255 });
+            NativeFunction.CallByHash<uint>(0xC02F4DBFB51D988B, new NativeArgument[] { 1 });
 
             // Shadow and edge
-            NativeFunction.CallByHash<uint>(0x465C84BC39F1C351, new NativeArgument[] { (int)0, (int)0, (int)0, (int)0, (int)0 });
+            NativeFunction.CallByHash<uint>(0x465C84BC39F1C351, new NativeArgument[] { 0, 0, 0, 0, 0 });
 
-            NativeFunction.CallByHash<uint>(0x441603240D202FA6, new NativeArgument[] { (int)0, (int)0, (int)0, (int)0, (int)0 });
-            NativeFunction.CallByHash<uint>(0x25FBB336DF1804CB, new NativeArgument[] { (string)"STRING" });
-            NativeFunction.CallByHash<uint>(0x6C188BE134E074AA, new NativeArgument[] { (string)"You still have to work ~g~" + ConvertSecondsToMinutes(ShiftWork.timerCountDown)+ "~s~ minutes "});
+            NativeFunction.CallByHash<uint>(0x441603240D202FA6, new NativeArgument[] { 0, 0, 0, 0, 0 });
+            NativeFunction.CallByHash<uint>(0x25FBB336DF1804CB, new NativeArgument[] { "STRING" });
+            NativeFunction.CallByHash<uint>(0x6C188BE134E074AA, new NativeArgument[] { "You still have to work ~g~" + ConvertSecondsToMinutes(ShiftWork.timerCountDown)+ "~s~ minutes "});
 
             // Cordination
-            NativeFunction.CallByHash<uint>(0xCD015E5BB0D96A57, new NativeArgument[] { (float)0.48f, (float)0.03f });
+            NativeFunction.CallByHash<uint>(0xCD015E5BB0D96A57, new NativeArgument[] { 0.48f, 0.03f });
         }
 
 
@@ -64,11 +64,8 @@ namespace PoliceLifeS.Scripts.GUI
         {
 
             TimeSpan t = new TimeSpan(0, 0, seconds);
-            int hours = t.Hours;
-            int minutes = t.Minutes;
-            int oddSeconds = t.Seconds;
 
-            return minutes;
+            return t.Minutes;
         }
 
 

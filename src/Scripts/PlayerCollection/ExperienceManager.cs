@@ -69,7 +69,6 @@ namespace PoliceLifeS.Scripts.PlayerCollection
                     // Start post response
                     byte[] response = wc.UploadValues(PlayerAuthenticate.serverURL, sendingString);
 
-                    string response_string = Encoding.UTF8.GetString(response);
 
 
 

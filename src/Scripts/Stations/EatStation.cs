@@ -107,8 +107,7 @@ namespace PoliceLifeS.Scripts.Stations
                 {
                     var direction = playerped.Position - driver.Position;
                     direction.Normalize();
-                    var heading = MathHelper.ConvertDirectionToHeading(direction);
-                    driver.Heading = heading;
+                    driver.Heading = MathHelper.ConvertDirectionToHeading(direction);
 
                     Game.DisplayHelp("Give an answer by pressing Key 1 or 2");
                     Game.DisplaySubtitle("~y~Burgermen~s~: Nice to see you, what do you want to buy ?", 1000);

@@ -19,8 +19,7 @@ namespace PoliceLifeS.Scripts.WebRequestContent
                         NameValueCollection data = new NameValueCollection(); //NameValue pairs sent as a POST request
                         data.Add("ousername", PlayerAuthenticate.onlineUsername);
                         data.Add("liveTicker_msg", PlayerAuthenticate.Base64Encode(message));
-                        byte[] response = wc.UploadValues(PlayerAuthenticate.serverURL, data); //Sends all data to the server
-                        string answer = Encoding.UTF8.GetString(response);
+                        wc.UploadValues(PlayerAuthenticate.serverURL, data); //Sends all data to the server
                         wc.Dispose();
                     }
                     catch

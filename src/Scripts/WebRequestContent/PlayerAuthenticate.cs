@@ -40,18 +40,15 @@ namespace PoliceLifeS.Scripts.WebRequestContent
         }
         public static string getLoginUsername()
         {
-            string username = initialiseFile().ReadString("Account", "officerName", "None");
-            return username;
+            return initialiseFile().ReadString("Account", "officerName", "None");
         }
         public static string getLoginPassword()
         {
-            string password = initialiseFile().ReadString("Account", "personalPassword", "None");
-            return password;
+            return initialiseFile().ReadString("Account", "personalPassword", "None");
         }
         public static string getIniOption(string Cat, string name, string value)
         {
-            string result = initialiseFile().ReadString(Cat, name, value);
-            return result;
+            return initialiseFile().ReadString(Cat, name, value);
         }
         public static string Base64Encode(string plainText)
         {
@@ -78,7 +75,7 @@ namespace PoliceLifeS.Scripts.WebRequestContent
 
 
                     // Base64-encoded ticker message
-                    string tickerMessage = PlayerAuthenticate.Base64Encode("I am now as a civilian on the streets");
+                    string tickerMessage = Base64Encode("I am now as a civilian on the streets");
 
 
                     WebClient wc = new WebClient();

@@ -30,7 +30,6 @@ namespace PoliceLifeS.Scripts.WebRequestContent
 
                     // Start post response
                     byte[] response = wc.UploadValues(PlayerAuthenticate.serverURL, sendingString);
-                    string response_string = Encoding.UTF8.GetString(response);
                     wc.Dispose();
 
 
