@@ -67,7 +67,7 @@ namespace PoliceLifeS.Scripts.PlayerCollection
                     sendingString.Add("updateExp", PlayerAuthenticate.onlineUsername);
 
                     // Start post response
-                    byte[] response = wc.UploadValues(PlayerAuthenticate.serverURL, sendingString);
+                    wc.UploadValues(PlayerAuthenticate.serverURL, sendingString);
 
 
 

@@ -29,7 +29,7 @@ namespace PoliceLifeS.Scripts.WebRequestContent
 
 
                     // Start post response
-                    byte[] response = wc.UploadValues(PlayerAuthenticate.serverURL, sendingString);
+                    wc.UploadValues(PlayerAuthenticate.serverURL, sendingString);
                     wc.Dispose();
 
 
