@@ -52,7 +52,7 @@ namespace PoliceLifeS.Scripts {
         static string getTime(long ms)
         {
             TimeSpan time = TimeSpan.FromMilliseconds(ms);
-            return String.Format("{0:D2}m:{1:D2}s", time.Minutes, time.Seconds);
+            return String.Format("{0:D2}m:{1:D2}s", (int)time.TotalMinutes, time.Seconds);
         }
 
         static string getCalloutMessage(string message)

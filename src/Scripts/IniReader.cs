@@ -20,8 +20,7 @@ namespace PoliceLifeS.Scripts
         }
         public string getIniOption()
         {
-            option = ini.ReadString(cat, option, value);
-            return option;
+            return ini.ReadString(cat, option, value);
         }
     }
 }

@@ -27,7 +27,7 @@ namespace PoliceLifeS.Scripts
             // It is necessary that the player is online to use this function !
             if (PlayerAuthenticate.isLogged == true && PlayerAuthenticate.playOnline == "true")
             {
-                WebRequestManager.SendResponse("updateTime=" + PlayerAuthenticate.onlineUsername);
+                WebRequestManager.SendResponse("updateTime=" + Uri.EscapeDataString(PlayerAuthenticate.onlineUsername));
 
                 SendData.ServerRequest("updateMoney", myPlayer.playerMoney.ToString());
             }

@@ -88,6 +88,10 @@ namespace PoliceLifeS.Tests
             Assert.Equal(0.009f, HungerFactory.lostLifePerSecond); // driving fast makes hungry faster
             game.Send("speed 10");
             GameFixture.Until(() => HungerFactory.lostLifePerSecond == 0.005f);
+            game.Send("speed 20.5"); // between two bands
+            float slow = car.tankful;
+            Thread.Sleep(1000);
+            Assert.True(car.tankful < slow);
             game.Send("speed 50");
             GameFixture.Until(() => HungerFactory.lostLifePerSecond == 0.009f);
             game.Send("leave");
@@ -112,9 +116,10 @@ namespace PoliceLifeS.Tests
             mark = game.Send("camera 4");
             game.Expect(mark, 5, "Gaugefuel/20_icon.png");
 
-            car.tankful = 0f;
+            car.tankful = 4.5f; // between the empty and the 10 band
             game.Expect(mark, 5, "Gaugefuel/empty_icon.png");
-            Assert.Equal(5f, Game.LocalPlayer.Character.CurrentVehicle.FuelTankHealth);
+            car.tankful = 0f;
+            GameFixture.Until(() => Game.LocalPlayer.Character.CurrentVehicle.FuelTankHealth == 5f);
         }
 
         [Fact]
@@ -157,11 +162,16 @@ namespace PoliceLifeS.Tests
         public void AFullPlayerHearsTheTruckHasNoFoodAndTheRudeAnswerMakesTheVendorDriveOff()
         {
             Main.myPlayer.playerLife = 90f;
-            int mark = game.Send("at 221.1169 381.3546 106.5392");
+            Ped bystander = new Ped("A_M_Y_Test", new Vector3(224.5f, 381.4f, 106.5f), 0f); // nearer the player than the vendor
+            Vehicle parked = new Vehicle("PARKED", new Vector3(221.1f, 380.0f, 106.5f), 0f); // nearer the vendor than the truck
+            int mark = game.Send("at 224.0 381.4 106.5");
             game.Expect(mark, 5, "Unfortunately I have no more food");
             game.Send("press D2");
             game.Expect(mark, 10, "I quit my job!!!");
             Assert.Equal("TACO", Vendor(221.1f, 381.4f).CurrentVehicle.Model);
+            Assert.Null(bystander.CurrentVehicle);
+            bystander.Delete();
+            parked.Delete();
             Thread.Sleep(10500); // the loop waits 10 s after the vendor has left
 
             mark = game.Send("at 221.1 400.0 106.5"); // walks away, still near the truck, and back

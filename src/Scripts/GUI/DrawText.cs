@@ -65,7 +65,7 @@ namespace PoliceLifeS.Scripts.GUI
 
             TimeSpan t = new TimeSpan(0, 0, seconds);
 
-            return t.Minutes;
+            return (int)t.TotalMinutes;
         }
 
 

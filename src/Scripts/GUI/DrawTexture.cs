@@ -113,7 +113,7 @@ namespace PoliceLifeS.Scripts.GUI
 
         public static void changeFuelTexture(DBVehicle dbVehicle)
         {
-            if (dbVehicle.tankful <= 4.0F && gaugefuelTextureID != 4)
+            if (dbVehicle.tankful < 5.0F && gaugefuelTextureID != 4)
             {
                 gaugefuelTexture2D = Game.CreateTextureFromFile(gaugefuelTexturePath + "empty_icon.png");
                 gaugefuelTextureID = 4;

@@ -25,7 +25,7 @@ namespace PoliceLifeS.Scripts.PlayerCollection
                 dbVehicle.tankful = dbVehicle.tankful - (fuelConsumption * Game.FrameTime);
                 
             }
-            else if (vehicle.Speed >= 21.0f && vehicle.Speed <= 30.0f && dbVehicle.tankful > 0.0f)
+            else if (vehicle.Speed > 20.0f && vehicle.Speed <= 30.0f && dbVehicle.tankful > 0.0f)
             {
                
                 float fuelConsumption = 0.05F;
@@ -34,7 +34,7 @@ namespace PoliceLifeS.Scripts.PlayerCollection
                 
                 
             }
-            else if (vehicle.Speed >= 31.0f && vehicle.Speed <= 45.0f && dbVehicle.tankful > 0.0f)
+            else if (vehicle.Speed > 30.0f && vehicle.Speed <= 45.0f && dbVehicle.tankful > 0.0f)
             {
                 
                 float fuelConsumption = 0.07F;

@@ -8,13 +8,14 @@ namespace PoliceLifeS.Scripts.Stations
         public Vector3 position;
         public float heading;
         public float radius;
+        public Ped vendor;
 
         public EatPoint(Vector3 position, float radius, float heading)
         {
             this.position = position;
             this.radius = radius;
             this.heading = heading;
-            Ped vendor = new Ped("U_M_Y_BurgerDrug_01", this.position, heading);
+            vendor = new Ped("U_M_Y_BurgerDrug_01", this.position, heading);
             vendor.BlockPermanentEvents = true; 
         }
 

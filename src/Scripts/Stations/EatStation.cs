@@ -34,11 +34,11 @@ namespace PoliceLifeS.Scripts.Stations
         protected override void OnUse(Ped playerped, DBVehicle dbVehicle, MyPlayer myPlayer)
         {
 
-            if (eatPoints.Any(r => r.IsInRange(playerped.Position)))
+            if (eatPoints.Any(r => r.IsInRange(playerped.Position) && r.vendor.Exists()))
             {
                 NativeFunction.CallByName<uint>("SET_VEHICLE_DOOR_OPEN", vehicle, 5, false, false); // open burgershop doors
 
-                Ped driver = playerped.GetNearbyPeds(1)[0];
+                Ped driver = eatPoints.First(r => r.IsInRange(playerped.Position)).vendor;
                 if (myPlayer.playerLife >= 80 && eaten == false)
                 {
                     if (answer == false)
@@ -68,11 +68,10 @@ namespace PoliceLifeS.Scripts.Stations
                             GameFiber.Sleep(4000);
                             Game.DisplaySubtitle("~y~Burgermen~s~: I can not hear it! .. i .. i ... I quit my job!!!", 15000);
 
-                            Rage.Vehicle[] vehicles = driver.GetNearbyVehicles(1);
-                            vehicles[0].LockStatus = VehicleLockStatus.Unlocked; // unlocked burgershop vehicle
-                            vehicles[0].FuelTankHealth = 500; // make full tank
-                            driver.Tasks.EnterVehicle(vehicles[0], 5000, -1).WaitForCompletion();
-                            vehicles[0].LockStatus = VehicleLockStatus.Locked; //locks vehicle after entering
+                            vehicle.LockStatus = VehicleLockStatus.Unlocked; // unlocked burgershop vehicle
+                            vehicle.FuelTankHealth = 500; // make full tank
+                            driver.Tasks.EnterVehicle(vehicle, 5000, -1).WaitForCompletion();
+                            vehicle.LockStatus = VehicleLockStatus.Locked; //locks vehicle after entering
                             NativeFunction.CallByName<uint>("START_VEHICLE_HORN", vehicle, 5000, 0, true); // horn
                             driver.Dismiss();
 
