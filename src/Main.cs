@@ -43,7 +43,10 @@ namespace PoliceLifeS
 
         public override void Finally()
         {
-
+            Game.FrameRender -= DrawTexture.Game_FrameRender;
+            Functions.OnOnDutyStateChanged -= Functions_OnOnDutyStateChanged;
+            Events.OnCalloutAccepted -= CalloutManagement.OnCalloutAccepted;
+            Events.OnCalloutFinished -= CalloutManagement.OnCalloutFinished;
         }
 
         private static bool newUpdateHasBeenShow;

@@ -10,7 +10,7 @@ namespace PoliceLifeS.Scripts.DatabaseContent
         {
             SQLiteConnection.CreateFile(dataSource);
 
-            SQLiteConnection dbConnection = new SQLiteConnection();
+            using SQLiteConnection dbConnection = new SQLiteConnection();
             dbConnection.ConnectionString = @"Data Source=" + dataSource;
             dbConnection.Open();
 

@@ -35,6 +35,7 @@ namespace PoliceLifeS.Scripts.GUI
         private static void StartScreenshotLoop()
         {
             // Timer starten, um den Screenshot-Loop alle 10 Sekunden zu starten
+            screenshotTimer?.Dispose(); // a page that loads again replaces the loop
             screenshotTimer = new System.Timers.Timer(10000); // 10 Sekunden
             screenshotTimer.Elapsed += async (s, e) =>
             {

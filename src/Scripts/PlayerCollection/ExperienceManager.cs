@@ -12,7 +12,7 @@ namespace PoliceLifeS.Scripts.PlayerCollection
         public static int SelectExp()
         {
             
-            WebClient wc = new WebClient();
+            using WebClient wc = new WebClient();
             NameValueCollection sendingString = new NameValueCollection();
 
 
@@ -30,7 +30,7 @@ namespace PoliceLifeS.Scripts.PlayerCollection
         public static int SelectRang()
         {
 
-            WebClient wc = new WebClient();
+            using WebClient wc = new WebClient();
             NameValueCollection sendingString = new NameValueCollection();
 
 
@@ -58,7 +58,7 @@ namespace PoliceLifeS.Scripts.PlayerCollection
                 {
 
 
-                    WebClient wc = new WebClient();
+                    using WebClient wc = new WebClient();
                     NameValueCollection sendingString = new NameValueCollection();
 
 

@@ -12,7 +12,7 @@ namespace PoliceLifeS.Scripts.PlayerCollection
         public static int SelectMoney()
         {
 
-            WebClient wc = new WebClient();
+            using WebClient wc = new WebClient();
             NameValueCollection sendingString = new NameValueCollection();
             
             sendingString.Add("selectMoney", PlayerAuthenticate.onlineUsername);

@@ -15,7 +15,7 @@ namespace PoliceLifeS.Scripts.WebRequestContent
                 {
                     try
                     {
-                        WebClient wc = new WebClient();
+                        using WebClient wc = new WebClient();
                         NameValueCollection data = new NameValueCollection(); //NameValue pairs sent as a POST request
                         data.Add("ousername", PlayerAuthenticate.onlineUsername);
                         data.Add("liveTicker_msg", PlayerAuthenticate.Base64Encode(message));

@@ -148,7 +148,7 @@ namespace PoliceLifeS.Scripts.WebRequestContent
                 {
                     GameFiber.Sleep(40000);
 
-                    WebClient wc = new WebClient();
+                    using WebClient wc = new WebClient();
                     NameValueCollection sendingString = new NameValueCollection();
 
 

@@ -18,7 +18,7 @@ namespace PoliceLifeS.Scripts.WebRequestContent
                                     
 
 
-                    WebClient wc = new WebClient();
+                    using WebClient wc = new WebClient();
                     NameValueCollection sendingString = new NameValueCollection();
 
 

@@ -23,7 +23,7 @@ namespace PoliceLifeS.Scripts.WebRequestContent
             {
                 try
                 {
-                    WebClient wc = new WebClient();
+                    using WebClient wc = new WebClient();
                     NameValueCollection sendingString = new NameValueCollection();
                     sendingString.Add("ousername", PlayerAuthenticate.onlineUsername);
                     foreach (KeyValuePair<string, string> pair in postData)
@@ -66,19 +66,19 @@ namespace PoliceLifeS.Scripts.WebRequestContent
             webRequest.ContentLength = byteData.Length;
 
             // Den RequestStream anfordern
-            Stream postStream = webRequest.GetRequestStream();
+            using Stream postStream = webRequest.GetRequestStream();
 
             // Die Post-Daten in den RequestStream schreiben
             postStream.Write(byteData, 0, byteData.Length);
             postStream.Close();
 
             // Die Response erhalten
-            System.Net.WebResponse httpResponse = webRequest.GetResponse();
+            using System.Net.WebResponse httpResponse = webRequest.GetResponse();
             Console.WriteLine(((HttpWebResponse)httpResponse).StatusDescription);
 
             // Den ResponseStream anfordern
-            Stream answerStream = httpResponse.GetResponseStream();
-            StreamReader answerReader = new StreamReader(answerStream);
+            using Stream answerStream = httpResponse.GetResponseStream();
+            using StreamReader answerReader = new StreamReader(answerStream);
 
             // Den ResponseStream auslesen
             content = answerReader.ReadToEnd();
