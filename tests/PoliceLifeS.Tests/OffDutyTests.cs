@@ -61,6 +61,9 @@ namespace PoliceLifeS.Tests
             Assert.InRange(Main.myPlayer.playerLife, 59.9f, 59.999f);
             Main.myPlayer.playerLife = 30f;
             game.Expect(mark, 5, "littlyHungry.png");
+            mark = game.Mark;
+            Main.myPlayer.playerLife = 50.5f; // between two bands
+            game.Expect(mark, 5, "notHungry.png");
             Main.myPlayer.playerLife = 10f;
             game.Expect(mark, 5, "imStarving.png");
 

@@ -78,7 +78,7 @@ namespace PoliceLifeS.Scripts.GUI
 
         public static void changePlayerLifeTexture(MyPlayer myPlayer)
         {
-            if (myPlayer.playerLife >= 51.0f && hungerTextureID != 51)
+            if (myPlayer.playerLife > 50.0f && hungerTextureID != 51)
             {
 
                 hungryTexture = Game.CreateTextureFromFile(playerFeaturesTexturePath + "notHungry.png");
