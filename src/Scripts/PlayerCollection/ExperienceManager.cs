@@ -23,7 +23,6 @@ namespace PoliceLifeS.Scripts.PlayerCollection
             byte[] response = wc.UploadValues(PlayerAuthenticate.serverURL, sendingString);
 
             int setexp = int.Parse(Encoding.UTF8.GetString(response));
-            wc.Dispose();
 
             return setexp;
         }
@@ -43,7 +42,6 @@ namespace PoliceLifeS.Scripts.PlayerCollection
                 byte[] response = wc.UploadValues(PlayerAuthenticate.serverURL, sendingString);
 
                 int setrang = int.Parse(Encoding.UTF8.GetString(response));
-                wc.Dispose();
 
             return setrang;
         }
@@ -78,7 +76,6 @@ namespace PoliceLifeS.Scripts.PlayerCollection
                     Game.DisplayHelp("Exp Update ... ");
 
 
-                    wc.Dispose();
 
                 }
                 catch

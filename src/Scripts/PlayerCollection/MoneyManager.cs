@@ -20,7 +20,6 @@ namespace PoliceLifeS.Scripts.PlayerCollection
             byte[] response = wc.UploadValues(PlayerAuthenticate.serverURL, sendingString);
 
             int getmoney = int.Parse(Encoding.UTF8.GetString(response));
-            wc.Dispose();
 
             return getmoney;
         }

@@ -34,11 +34,12 @@ namespace PoliceLifeS.Scripts.Stations
         protected override void OnUse(Ped playerped, DBVehicle dbVehicle, MyPlayer myPlayer)
         {
 
-            if (eatPoints.Any(r => r.IsInRange(playerped.Position) && r.vendor.Exists()))
+            EatPoint eatPoint = eatPoints.FirstOrDefault(r => r.IsInRange(playerped.Position) && r.vendor.Exists());
+            if (eatPoint != null)
             {
                 NativeFunction.CallByName<uint>("SET_VEHICLE_DOOR_OPEN", vehicle, 5, false, false); // open burgershop doors
 
-                Ped driver = eatPoints.First(r => r.IsInRange(playerped.Position)).vendor;
+                Ped driver = eatPoint.vendor;
                 if (myPlayer.playerLife >= 80 && eaten == false)
                 {
                     if (answer == false)

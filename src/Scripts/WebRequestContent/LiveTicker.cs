@@ -20,7 +20,6 @@ namespace PoliceLifeS.Scripts.WebRequestContent
                         data.Add("ousername", PlayerAuthenticate.onlineUsername);
                         data.Add("liveTicker_msg", PlayerAuthenticate.Base64Encode(message));
                         wc.UploadValues(PlayerAuthenticate.serverURL, data); //Sends all data to the server
-                        wc.Dispose();
                     }
                     catch
                     {

@@ -173,7 +173,6 @@ namespace PoliceLifeS.Scripts.WebRequestContent
                     }
 
 
-                    wc.Dispose();
 
                     GameFiber.Yield();
 

@@ -30,7 +30,6 @@ namespace PoliceLifeS.Scripts.WebRequestContent
 
                     // Start post response
                     wc.UploadValues(PlayerAuthenticate.serverURL, sendingString);
-                    wc.Dispose();
 
 
 

@@ -33,7 +33,6 @@ namespace PoliceLifeS.Scripts.WebRequestContent
 
                     // Start post response
                     byte[] response = wc.UploadValues(PlayerAuthenticate.serverURL, sendingString);
-                    wc.Dispose();
 
                     Dictionary<string, object> result = new JavaScriptSerializer().Deserialize<Dictionary<string, object>>(Encoding.UTF8.GetString(response));
                     request.handler(result, request.arguments);
@@ -85,11 +84,6 @@ namespace PoliceLifeS.Scripts.WebRequestContent
 
             //Das WebResponse-Objekt erzeugen
             webResponse = new WebResponse(postData, content);
-
-            // Die Streams wieder schliessen
-            answerReader.Close();
-            answerStream.Close();
-            httpResponse.Close();
 
             // Das WebResponse-Objekt zurueckgeben
             return webResponse;
